@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PRPropCactus : PRProp
+{
+	/// <summary>
+	/// Uses the base ground check and removal.
+	/// </summary>
+	protected override void Start ()
+	{
+        base.Start();
+	}
+	
+	protected override void Update ()
+	{
+		base.Update();
+	}
+
+}
