@@ -143,7 +143,12 @@ namespace IxraVia
         /// <summary>
         /// Set above every listed code, so it can size a table indexed by code.
         /// </summary>
-        NUM_ALL_GESTURE = 100
+        NUM_ALL_GESTURE = 100,
+
+        MOBIMON_EVT_ATT_MOVE = 60,
+        MOBIMON_EVT_RAISE = 61,
+        MOBIMON_EVT_ATT_CLOSE = 62,
+        MOBIMON_EVT_ATT_DEPART = 63
     };
 
     /// <summary>
