@@ -266,8 +266,7 @@ namespace IxraVia.Impl
 
             if (mRenbeTro.GetNamedPipeClient() != null)
             {
-                // This is called for every new listener, so the service may be registered with the
-                // pipe client more than once.
+                // This is called for every new listener; the pipe client keeps the service once.
                 mRenbeTro.GetNamedPipeClient().RegisterClientProtocolReceived(this);
             }
         }
@@ -290,10 +289,9 @@ namespace IxraVia.Impl
 
                 m_listenerList.Remove(listener);
 
-                if (mRenbeTro.GetNamedPipeClient() != null)
+                if (m_listenerList.Count == 0 && mRenbeTro.GetNamedPipeClient() != null)
                 {
-                    // Removing any listener unregisters this service from the pipe, even if other
-                    // listeners are still attached.
+                    // Only the last listener's removal unregisters this service from the pipe.
                     mRenbeTro.GetNamedPipeClient().UnregisterClientProtocolReceived(this);
                 }
             }

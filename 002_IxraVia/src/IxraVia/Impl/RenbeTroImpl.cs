@@ -50,11 +50,11 @@ namespace IxraVia.Impl
         }
 
         /// <summary>
-        /// The folder of the SDK's own assembly, where the helper program is installed beside it.
+        /// The program's folder, where the helper program is installed beside it.
         /// </summary>
         public string GetServicePath()
         {
-            return Path.GetDirectoryName(typeof(RenbeTroImpl).Assembly.Location);
+            return AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
         }
 
         /// <summary>
