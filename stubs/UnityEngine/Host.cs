@@ -39,6 +39,12 @@ namespace UnityEngine
         /// </summary>
         public static bool EchoLog;
 
+        /// <summary>
+        /// Called each frame after Start and before Update: where the host's side sends what it
+        /// has for the scripts.
+        /// </summary>
+        public static event Action FrameStarting;
+
         public static bool QuitRequested { get; private set; }
         public static string LoadedScene { get; private set; }
         public static int FrameCount { get; private set; }
@@ -266,6 +272,8 @@ namespace UnityEngine
                         StartCoroutine((MonoBehaviour)b, (IEnumerator)result);
                 }
             }
+            if (FrameStarting != null)
+                FrameStarting();
             Broadcast("Update");
             RunInvocations();
             RunRoutines();

@@ -300,6 +300,11 @@ namespace UnityEngine
     {
         public string text { get; internal set; }
         public byte[] bytes { get; internal set; }
+
+        public override string ToString()
+        {
+            return text;
+        }
     }
 
     /// <summary>
