@@ -114,15 +114,15 @@ public class PRPlaformManager : MonoBehaviour
 
         int index = 0;
         
-        // The initial 16 segments are all created under type flag 0 whatever prefab they use, so
-        // they return to pool 0.
-        lastRoadTrans = CreateRoadInstance(0, tRoad[index], new Vector3(0, 0, 0), true);
+        // Each of the initial 16 segments is flagged with its prefab's index, so it returns to the
+        // pool of its own type.
+        lastRoadTrans = CreateRoadInstance(index, tRoad[index], new Vector3(0, 0, 0), true);
         for (int i = 1; i <= 15; ++i)
         {
             index++;
             if (index >= tRoad.Length)
                 index = 0;
-            lastRoadTrans = CreateRoadInstance(0, tRoad[index], lastRoadTrans.position + new Vector3(0, 0, singleRoadLength[GameController.levelIndex]), true);
+            lastRoadTrans = CreateRoadInstance(index, tRoad[index], lastRoadTrans.position + new Vector3(0, 0, singleRoadLength[GameController.levelIndex]), true);
         }
         // A new segment is added whenever the last one is less than 50 ahead of the player.
         roadDistance = 50;
