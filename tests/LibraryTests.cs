@@ -12,6 +12,7 @@ namespace Tests
 
         public LibraryTests()
         {
+            Scene.Play();
             Host.Reset();
             TAGlobal.g_CameraRatio_X = 1f;
             TAGlobal.g_CameraRatio_Y = 1f;
