@@ -258,6 +258,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 			}
 		}
 		
+		checkTooClose();
 		indicatorBuffer = null;
 	}
 	
