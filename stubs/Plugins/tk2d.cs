@@ -16,13 +16,16 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 
 	public int GetSpriteIdByName(string name)
 	{
-		int id = spriteNames.IndexOf(name);
-		if (id < 0)
+		return IdOf(spriteNames, name);
+	}
+
+	internal static int IdOf(List<string> names, string name)
+	{
+		if (!names.Contains(name))
 		{
-			spriteNames.Add(name);
-			id = spriteNames.Count - 1;
+			names.Add(name);
 		}
-		return id;
+		return names.IndexOf(name);
 	}
 }
 
@@ -73,13 +76,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public int GetClipIdByName(string name)
 	{
-		int id = clipNames.IndexOf(name);
-		if (id < 0)
-		{
-			clipNames.Add(name);
-			id = clipNames.Count - 1;
-		}
-		return id;
+		return tk2dSpriteCollectionData.IdOf(clipNames, name);
 	}
 
 	/// <summary>

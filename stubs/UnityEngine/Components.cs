@@ -33,12 +33,6 @@ namespace UnityEngine
             set { material = value; }
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            Renderer r = (Renderer)copy;
-            r.enabled = enabled;
-            r.materialValue = materialValue;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -67,11 +61,6 @@ namespace UnityEngine
             return positions[index];
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            ((LineRenderer)copy).positions = (Vector3[])positions.Clone();
-        }
     }
 
     public class Camera : Behaviour
@@ -143,16 +132,6 @@ namespace UnityEngine
             return new Vector3((local.x / half.x + 1f) * 0.5f * Screen.width, (local.y / half.y + 1f) * 0.5f * Screen.height, local.z);
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            Camera c = (Camera)copy;
-            c.fieldOfView = fieldOfView;
-            c.orthographic = orthographic;
-            c.orthographicSize = orthographicSize;
-            c.aspectValue = aspectValue;
-            c.depth = depth;
-        }
     }
 
     public class AudioClip : Object
@@ -216,17 +195,6 @@ namespace UnityEngine
                 playTime += dt;
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            AudioSource a = (AudioSource)copy;
-            a.clip = clip;
-            a.volume = volume;
-            a.pitch = pitch;
-            a.loop = loop;
-            a.mute = mute;
-            a.playOnAwake = playOnAwake;
-        }
     }
 
     public enum WrapMode
@@ -386,13 +354,8 @@ namespace UnityEngine
 
         internal override void CopyTo(Component copy, Func<object, object> remap)
         {
-            base.CopyTo(copy, remap);
-            Animation a = (Animation)copy;
-            a.clip = clip;
-            a.wrapMode = wrapMode;
-            a.playAutomatically = playAutomatically;
             foreach (KeyValuePair<string, AnimationState> pair in states)
-                a.states[pair.Key] = pair.Value.Clone();
+                ((Animation)copy).states[pair.Key] = pair.Value.Clone();
         }
     }
 
@@ -406,7 +369,9 @@ namespace UnityEngine
         public float duration = 5f;
         public float startLifetime = 5f;
         public bool playOnAwake = true;
+        [NonSerialized]
         private float time = -1f;
+        [NonSerialized]
         private bool started;
 
         public bool isPlaying { get { return time >= 0f && (loop || time < duration); } }
@@ -453,14 +418,6 @@ namespace UnityEngine
                 time += dt;
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            ParticleSystem p = (ParticleSystem)copy;
-            p.loop = loop;
-            p.duration = duration;
-            p.startLifetime = startLifetime;
-            p.playOnAwake = playOnAwake;
-        }
     }
 
     /// <summary>

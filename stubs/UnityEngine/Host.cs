@@ -754,18 +754,23 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>
+        /// The engine's own components copy all their state, scripts their public and serialized
+        /// fields; read-only and non-serialized fields are left as the copy made them.
+        /// </summary>
         private static void CopyFields(Component from, Component to, Func<object, object> remap)
         {
-            from.CopyTo(to, remap);
-            for (Type t = from.GetType(); t != null && t.Assembly != typeof(Host).Assembly; t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
+                bool engine = t.Assembly == typeof(Host).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    if (f.IsInitOnly || f.IsNotSerialized || !engine && !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
                         continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), remap));
                 }
             }
+            from.CopyTo(to, remap);
         }
 
         internal static object CopyValue(object value, Func<object, object> remap)

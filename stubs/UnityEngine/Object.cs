@@ -422,8 +422,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, value, options); }
 
         /// <summary>
-        /// Copies the component's own state into a copy made by Instantiate; the engine's
-        /// components override it, scripts have their fields copied by the host.
+        /// Copies into a copy made by Instantiate what the host's copy of the fields misses.
         /// </summary>
         internal virtual void CopyTo(Component copy, Func<object, object> remap)
         {
@@ -452,10 +451,6 @@ namespace UnityEngine
             get { return enabledValue && !destroyed && gameObject.activeInHierarchy; }
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            ((Behaviour)copy).enabledValue = enabledValue;
-        }
     }
 
     public class MonoBehaviour : Behaviour

@@ -84,12 +84,6 @@ namespace UnityEngine
             get { return enabled && !destroyed && gameObject.activeInHierarchy && Host.InScene(gameObject); }
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            Collider c = (Collider)copy;
-            c.enabled = enabled;
-            c.isTrigger = isTrigger;
-        }
     }
 
     public class BoxCollider : Collider
@@ -102,12 +96,6 @@ namespace UnityEngine
             return new Bounds(center, size);
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            ((BoxCollider)copy).center = center;
-            ((BoxCollider)copy).size = size;
-        }
     }
 
     public class SphereCollider : Collider
@@ -120,12 +108,6 @@ namespace UnityEngine
             return new Bounds(center, Vector3.one * radius * 2f);
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            ((SphereCollider)copy).center = center;
-            ((SphereCollider)copy).radius = radius;
-        }
     }
 
     [Flags]
@@ -234,16 +216,6 @@ namespace UnityEngine
             return isGrounded;
         }
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            base.CopyTo(copy, remap);
-            CharacterController c = (CharacterController)copy;
-            c.center = center;
-            c.height = height;
-            c.radius = radius;
-            c.slopeLimit = slopeLimit;
-            c.stepOffset = stepOffset;
-        }
     }
 
     public class Rigidbody : Component
@@ -253,13 +225,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
 
-        internal override void CopyTo(Component copy, Func<object, object> remap)
-        {
-            Rigidbody r = (Rigidbody)copy;
-            r.isKinematic = isKinematic;
-            r.useGravity = useGravity;
-            r.mass = mass;
-        }
     }
 
     public struct LayerMask

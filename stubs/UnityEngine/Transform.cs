@@ -16,6 +16,7 @@ namespace UnityEngine
     /// </summary>
     public class Transform : Component, IEnumerable
     {
+        [System.NonSerialized]
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
 
@@ -267,12 +268,5 @@ namespace UnityEngine
                 rotation = Quaternion.LookRotation(direction, worldUp);
         }
 
-        internal override void CopyTo(Component copy, System.Func<object, object> remap)
-        {
-            Transform t = (Transform)copy;
-            t.localPosition = localPosition;
-            t.localRotation = localRotation;
-            t.localScale = localScale;
-        }
     }
 }
