@@ -27,12 +27,6 @@ namespace UnityEngine
             set { materialValue = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-
     }
 
     public class MeshRenderer : Renderer
@@ -46,19 +40,9 @@ namespace UnityEngine
     {
         private Vector3[] positions = new Vector3[2];
 
-        public void SetVertexCount(int count)
-        {
-            Array.Resize(ref positions, count);
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return positions[index];
         }
 
     }
@@ -68,9 +52,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
         private float aspectValue = -1f;
 
         /// <summary>
@@ -81,9 +62,6 @@ namespace UnityEngine
             get { return aspectValue > 0f ? aspectValue : Screen.width * 1f / Screen.height; }
             set { aspectValue = value; }
         }
-
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>
         /// The first enabled camera tagged MainCamera.
@@ -148,11 +126,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public readonly List<string> played = new List<string>();
         private float playTime = -1f;
 
@@ -207,12 +181,6 @@ namespace UnityEngine
         ClampForever = 8
     }
 
-    public class AnimationClip : Object
-    {
-        public float length = 1f;
-        public WrapMode wrapMode;
-    }
-
     public class AnimationState
     {
         public string name;
@@ -236,21 +204,11 @@ namespace UnityEngine
 
     /// <summary>
     /// Plays its states for their length: a state ends when it reaches the end unless it loops.
-    /// A state the scripts name that the host did not add is made a second long.
+    /// Each state the scripts name is a second long.
     /// </summary>
     public class Animation : Behaviour
     {
         private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public AnimationClip clip;
-        public WrapMode wrapMode;
-        public bool playAutomatically = true;
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            AnimationState state = this[newName];
-            state.length = clip.length;
-            state.wrapMode = clip.wrapMode;
-        }
 
         public AnimationState this[string name]
         {
@@ -262,7 +220,6 @@ namespace UnityEngine
                     state = new AnimationState();
                     state.name = name;
                     state.length = 1f;
-                    state.wrapMode = wrapMode;
                     states[name] = state;
                 }
                 return state;
@@ -288,11 +245,6 @@ namespace UnityEngine
             return states.TryGetValue(name, out state) && state.enabled;
         }
 
-        public bool Play()
-        {
-            return clip != null && Play(clip.name);
-        }
-
         /// <summary>
         /// Plays the state alone, from where its time stands, or from the start once it has ended.
         /// </summary>
@@ -312,11 +264,6 @@ namespace UnityEngine
             Play(name);
         }
 
-        public void CrossFade(string name, float fadeLength)
-        {
-            Play(name);
-        }
-
         public void Stop()
         {
             foreach (AnimationState s in states.Values)
@@ -324,13 +271,6 @@ namespace UnityEngine
                 s.enabled = false;
                 s.time = 0f;
             }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState state = this[name];
-            state.enabled = false;
-            state.time = 0f;
         }
 
         internal void Advance(float dt)
@@ -382,18 +322,6 @@ namespace UnityEngine
             started = true;
         }
 
-        public void Stop()
-        {
-            if (time >= 0f && (loop || time < duration))
-                time = duration;
-            loop = false;
-        }
-
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
-
         public bool IsAlive(bool withChildren)
         {
             if (time >= 0f && (loop || time < duration + startLifetime))
@@ -433,27 +361,12 @@ namespace UnityEngine
             this.target = target;
         }
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            target = Host.JavaClass(className);
-        }
-
         public void Call(string methodName, params object[] args)
         {
             Invoke(methodName, args);
         }
 
         public T Call<T>(string methodName, params object[] args)
-        {
-            return Wrap<T>(Invoke(methodName, args));
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Invoke(methodName, args);
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
         {
             return Wrap<T>(Invoke(methodName, args));
         }

@@ -6,33 +6,10 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
-    }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -42,19 +19,11 @@ namespace UnityEngine
         private int h;
 
         public Texture2D(int width, int height)
-            : this(width, height, TextureFormat.RGBA32, false)
-        {
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             w = width;
             h = height;
-            this.format = format;
             pixels = new Color32[width * height];
         }
-
-        public TextureFormat format { get; private set; }
 
         public override int width
         {
@@ -102,21 +71,6 @@ namespace UnityEngine
                 pixels[y * w + x] = color;
         }
 
-        public Color[] GetPixels()
-        {
-            return Array.ConvertAll(pixels, p => (Color)p);
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            pixels = Array.ConvertAll(colors, c => (Color32)c);
-        }
-
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])pixels.Clone();
-        }
-
         public void SetPixels32(Color32[] colors)
         {
             pixels = (Color32[])colors.Clone();
@@ -126,40 +80,16 @@ namespace UnityEngine
         {
         }
 
-        public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public bool Resize(int width, int height)
-        {
-            w = width;
-            h = height;
-            pixels = new Color32[width * height];
-            return true;
-        }
     }
 
     public class Font : Object
     {
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
-    }
-
     public class GUIStyleState
     {
         public Texture2D background;
-        public Color textColor = Color.black;
+        public Color textColor;
     }
 
     public class RectOffset
@@ -174,65 +104,20 @@ namespace UnityEngine
     {
         public RectOffset padding = new RectOffset();
         public Font font;
-        public int fontSize;
-        public TextAnchor alignment;
-        public bool wordWrap;
         public GUIStyleState normal = new GUIStyleState();
         public GUIStyleState hover = new GUIStyleState();
         public GUIStyleState active = new GUIStyleState();
-        public GUIStyleState onNormal = new GUIStyleState();
-        public GUIStyleState onHover = new GUIStyleState();
-        public GUIStyleState onActive = new GUIStyleState();
-
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(GUIStyle other)
-        {
-            font = other.font;
-            fontSize = other.fontSize;
-            alignment = other.alignment;
-            wordWrap = other.wordWrap;
-            padding = other.padding;
-            normal = other.normal;
-            hover = other.hover;
-            active = other.active;
-            onNormal = other.onNormal;
-            onHover = other.onHover;
-            onActive = other.onActive;
-        }
-
-        public static GUIStyle none { get { return new GUIStyle(); } }
     }
 
     public class GUIContent
     {
         public string text = "";
         public Texture image;
-        public string tooltip = "";
-
-        public GUIContent()
-        {
-        }
-
         public GUIContent(string text)
         {
             this.text = text;
         }
 
-        public GUIContent(Texture image)
-        {
-            this.image = image;
-        }
-
-        public GUIContent(string text, Texture image)
-        {
-            this.text = text;
-            this.image = image;
-        }
-
-        public static GUIContent none { get { return new GUIContent(); } }
     }
 
     public enum ScaleMode
@@ -243,7 +128,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// One GUI call of a frame: its kind (Label, Button, DrawTexture, Box), its rectangle in
+    /// One GUI call of a frame: its kind (Label, Button, DrawTexture), its rectangle in
     /// screen pixels after GUI.matrix, its text or texture, the depth and colour it was made at.
     /// </summary>
     public class GUICall
@@ -281,8 +166,6 @@ namespace UnityEngine
         private static List<GUICall> lastFrame = new List<GUICall>();
 
         public static Color color = Color.white;
-        public static Color backgroundColor = Color.white;
-        public static bool enabled = true;
         public static int depth;
         public static Matrix4x4 matrix = Matrix4x4.identity;
 
@@ -305,8 +188,6 @@ namespace UnityEngine
         internal static void BeginScript()
         {
             color = Color.white;
-            backgroundColor = Color.white;
-            enabled = true;
             depth = 0;
             matrix = Matrix4x4.identity;
         }
@@ -343,47 +224,12 @@ namespace UnityEngine
             return call;
         }
 
-        public static void Label(Rect position, string text)
-        {
-            Record("Label", position, text, null);
-        }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
             Record("Label", position, text, null);
         }
 
-        public static void Label(Rect position, GUIContent content)
-        {
-            Record("Label", position, content.text, content.image);
-        }
-
-        public static void Label(Rect position, GUIContent content, GUIStyle style)
-        {
-            Record("Label", position, content.text, content.image);
-        }
-
-        public static void Label(Rect position, Texture image)
-        {
-            Record("Label", position, null, image);
-        }
-
-        public static void Box(Rect position, string text)
-        {
-            Record("Box", position, text, null);
-        }
-
-        public static void Box(Rect position, GUIContent content, GUIStyle style)
-        {
-            Record("Box", position, content.text, content.image);
-        }
-
         public static void DrawTexture(Rect position, Texture image)
-        {
-            Record("DrawTexture", position, null, image);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
         {
             Record("DrawTexture", position, null, image);
         }
@@ -393,34 +239,14 @@ namespace UnityEngine
             Record("DrawTexture", position, null, image);
         }
 
-        public static bool Button(Rect position, string text)
-        {
-            return Clicked(Record("Button", position, text, null));
-        }
-
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             return Clicked(Record("Button", position, text, null));
         }
 
-        public static bool Button(Rect position, GUIContent content)
-        {
-            return Clicked(Record("Button", position, content.text, content.image));
-        }
-
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             return Clicked(Record("Button", position, content.text, content.image));
-        }
-
-        public static bool Button(Rect position, Texture image)
-        {
-            return Clicked(Record("Button", position, null, image));
-        }
-
-        public static bool Button(Rect position, Texture image, GUIStyle style)
-        {
-            return Clicked(Record("Button", position, null, image));
         }
 
         /// <summary>
@@ -429,7 +255,7 @@ namespace UnityEngine
         private static bool Clicked(GUICall call)
         {
             Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-            return enabled && Input.GetMouseButtonUp(0) && call.rect.Contains(mouse);
+            return Input.GetMouseButtonUp(0) && call.rect.Contains(mouse);
         }
     }
 }

@@ -52,7 +52,6 @@ namespace UnityEngine
         internal class Routine
         {
             public MonoBehaviour owner;
-            public string name;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public float resumeAt;
             public Routine waitingFor;
@@ -65,7 +64,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string name;
             public float at;
-            public float repeat;
         }
 
         /// <summary>
@@ -414,7 +412,7 @@ namespace UnityEngine
         {
             Call(b, "OnDisable", null, false, true);
             if (!b.gameObject.activeInHierarchy && b is MonoBehaviour)
-                StopCoroutines((MonoBehaviour)b, null);
+                StopCoroutines((MonoBehaviour)b);
         }
 
         /// <summary>
@@ -494,7 +492,6 @@ namespace UnityEngine
         {
             Routine r = new Routine();
             r.owner = owner;
-            r.name = routine.GetType().Name;
             r.stack.Push(routine);
             r.handle = new Coroutine();
             r.handle.routine = r;
@@ -503,15 +500,12 @@ namespace UnityEngine
             return r.handle;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Routine r in routines.ToArray())
+            foreach (Routine r in routines.FindAll(r => r.owner == (object)owner))
             {
-                if (r.owner == (object)owner && (methodName == null || r.name.Contains("<" + methodName + ">")))
-                {
-                    r.done = true;
-                    routines.Remove(r);
-                }
+                r.done = true;
+                routines.Remove(r);
             }
         }
 
@@ -575,24 +569,13 @@ namespace UnityEngine
             routines.Remove(r);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string name, float time)
         {
             Invocation i = new Invocation();
             i.owner = owner;
             i.name = name;
             i.at = Time.time + time;
-            i.repeat = repeat;
             invocations.Add(i);
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            invocations.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return invocations.Exists(i => i.owner == (object)owner && i.name == name);
         }
 
         private static void RunInvocations()
@@ -601,21 +584,9 @@ namespace UnityEngine
             {
                 if (i.at > Time.time)
                     continue;
-                if (Object.IsNull(i.owner))
-                {
-                    invocations.Remove(i);
-                    continue;
-                }
-                if (!i.owner.isActiveAndEnabled && i.repeat < 0f)
-                {
-                    invocations.Remove(i);
-                    continue;
-                }
-                if (i.repeat >= 0f)
-                    i.at += Math.Max(i.repeat, FRAME_STEP);
-                else
-                    invocations.Remove(i);
-                Call(i.owner, i.name, null, false);
+                invocations.Remove(i);
+                if (i.owner.isActiveAndEnabled)
+                    Call(i.owner, i.name, null, false);
             }
         }
 
@@ -693,7 +664,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A deep copy of the object and its children: references inside the copy that pointed at
-        /// the original's objects point at the copy's; a script's public and serialized fields are
+        /// the original's objects point at the copy's; a script's public fields are
         /// copied, its other fields start fresh.
         /// </summary>
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
@@ -755,8 +726,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The engine's own components copy all their state, scripts their public and serialized
-        /// fields; read-only and non-serialized fields are left as the copy made them.
+        /// The engine's own components copy all their state, scripts their public fields;
+        /// read-only and non-serialized fields are left as the copy made them.
         /// </summary>
         private static void CopyFields(Component from, Component to, Func<object, object> remap)
         {
@@ -765,7 +736,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Host).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !engine && !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    if (f.IsInitOnly || f.IsNotSerialized || !engine && !f.IsPublic)
                         continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), remap));
                 }

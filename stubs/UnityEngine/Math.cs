@@ -16,18 +16,9 @@ namespace UnityEngine
         }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
         public static Vector2 right { get { return new Vector2(1f, 0f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-
         public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
-
-        public float this[int index]
-        {
-            get { return index == 0 ? x : y; }
-            set { if (index == 0) x = value; else y = value; }
-        }
 
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
@@ -71,7 +62,6 @@ namespace UnityEngine
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
@@ -206,11 +196,6 @@ namespace UnityEngine
             return q;
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         /// <summary>
         /// Euler angles in degrees from 0 to 360, read back in the order Euler builds them.
         /// </summary>
@@ -333,35 +318,6 @@ namespace UnityEngine
                 this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
         }
 
-        /// <summary>
-        /// The inverse of an affine matrix, enough for the GUI matrices.
-        /// </summary>
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                float a = this[0, 0], b = this[0, 1], c = this[0, 2];
-                float d = this[1, 0], e = this[1, 1], f = this[1, 2];
-                float g = this[2, 0], h = this[2, 1], i = this[2, 2];
-                float det = a * (e * i - f * h) - b * (d * i - f * g) + c * (d * h - e * g);
-                Matrix4x4 r = new Matrix4x4();
-                r[0, 0] = (e * i - f * h) / det;
-                r[0, 1] = (c * h - b * i) / det;
-                r[0, 2] = (b * f - c * e) / det;
-                r[1, 0] = (f * g - d * i) / det;
-                r[1, 1] = (a * i - c * g) / det;
-                r[1, 2] = (c * d - a * f) / det;
-                r[2, 0] = (d * h - e * g) / det;
-                r[2, 1] = (b * g - a * h) / det;
-                r[2, 2] = (a * e - b * d) / det;
-                Vector3 t = r.MultiplyPoint(new Vector3(this[0, 3], this[1, 3], this[2, 3]));
-                r[0, 3] = -t.x;
-                r[1, 3] = -t.y;
-                r[2, 3] = -t.z;
-                r[3, 3] = 1f;
-                return r;
-            }
-        }
     }
 
     public static class Mathf
@@ -382,7 +338,6 @@ namespace UnityEngine
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static float Round(float f) { return (float)Math.Round(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
@@ -393,14 +348,11 @@ namespace UnityEngine
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
-        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
     }
 
     public static class Random
     {
         private static System.Random random = new System.Random();
-
-        public static void InitState(int seed) { random = new System.Random(seed); }
 
         /// <summary>
         /// Min included, max excluded.
@@ -412,7 +364,6 @@ namespace UnityEngine
         /// </summary>
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 
-        public static float value { get { return (float)random.NextDouble(); } }
     }
 
     public struct Rect
@@ -429,11 +380,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
 
         public bool Contains(Vector2 p)
         {
@@ -464,12 +410,7 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
         public static bool operator !=(Color a, Color b) { return !(a == b); }

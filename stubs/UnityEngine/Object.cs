@@ -23,8 +23,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags;
-
         public static implicit operator bool(Object o)
         {
             return !IsNull(o);
@@ -133,17 +131,6 @@ namespace UnityEngine
         }
     }
 
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
-    }
-
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -155,11 +142,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -167,13 +149,6 @@ namespace UnityEngine
             transformValue.gameObjectValue = this;
             components.Add(transformValue);
             Host.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components)
-            : this(name)
-        {
-            foreach (Type type in components)
-                AddComponent(type);
         }
 
         public Transform transform { get { return transformValue; } }
@@ -226,11 +201,6 @@ namespace UnityEngine
                 SetActiveTree(child, state);
         }
 
-        public bool CompareTag(string tagName)
-        {
-            return tag == tagName;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -265,16 +235,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (c.GetType().Name == type && !c.destroyed)
-                    return c;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>() where T : class
         {
             List<T> found = new List<T>();
@@ -284,12 +244,6 @@ namespace UnityEngine
                     found.Add(c as T);
             }
             return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() where T : class
-        {
-            T[] found = GetComponentsInChildren<T>();
-            return found.Length > 0 ? found[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : class
@@ -410,12 +364,6 @@ namespace UnityEngine
         public ParticleSystem particleSystem { get { return gameObjectValue.particleSystem; } }
 
         public T GetComponent<T>() where T : class { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
-        public T[] GetComponents<T>() where T : class { return gameObjectValue.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return gameObjectValue.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : class { return gameObjectValue.GetComponentsInChildren<T>(); }
-        public bool CompareTag(string tagName) { return gameObjectValue.CompareTag(tagName); }
 
         public void SendMessage(string methodName) { gameObjectValue.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObjectValue.SendMessage(methodName, value); }
@@ -468,44 +416,9 @@ namespace UnityEngine
             return StartCoroutine((System.Collections.IEnumerator)Host.Call(this, methodName, null, false));
         }
 
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            return StartCoroutine((System.Collections.IEnumerator)Host.Call(this, methodName, value, true));
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Host.StopCoroutines(this, methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
-            Host.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Host.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Host.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Host.IsInvoking(this, methodName);
+            Host.Invoke(this, methodName, time);
         }
 
         public static void print(object message)
@@ -516,11 +429,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
     {
     }
 

@@ -98,38 +98,10 @@ namespace UnityEngine
 
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        internal override Bounds LocalBox()
-        {
-            return new Bounds(center, Vector3.one * radius * 2f);
-        }
-
-    }
-
-    [Flags]
-    public enum CollisionFlags
-    {
-        None = 0,
-        Sides = 1,
-        Above = 2,
-        Below = 4
-    }
-
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.rigidbody; } }
     }
 
     /// <summary>
@@ -141,13 +113,6 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public float height = 2f;
         public float radius = 0.5f;
-        public float slopeLimit = 45f;
-        public float stepOffset = 0.3f;
-
-        public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        public Vector3 velocity { get; private set; }
-
         internal override Bounds LocalBox()
         {
             return new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
@@ -160,16 +125,14 @@ namespace UnityEngine
             return new Bounds(position + Vector3.Scale(scale, local.center), Vector3.Scale(new Vector3(Math.Abs(scale.x), Math.Abs(scale.y), Math.Abs(scale.z)), local.size));
         }
 
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             if (!Solid)
             {
                 Debug.LogError("CharacterController.Move called on inactive controller");
-                return CollisionFlags.None;
+                return;
             }
-            Vector3 start = transform.position;
-            Vector3 position = start;
-            CollisionFlags flags = CollisionFlags.None;
+            Vector3 position = transform.position;
             List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
             foreach (int a in new[] { 1, 0, 2 })
             {
@@ -185,46 +148,23 @@ namespace UnityEngine
                     float offset = position[a] - box.center[a];
                     position[a] = motion[a] > 0f ? Math.Min(position[a], ob.min[a] - box.extents[a] + offset) : Math.Max(position[a], ob.max[a] + box.extents[a] + offset);
                     box = Box(position);
-                    Vector3 normal = Vector3.zero;
-                    normal[a] = motion[a] > 0f ? -1f : 1f;
-                    flags |= a != 1 ? CollisionFlags.Sides : motion[a] < 0f ? CollisionFlags.Below : CollisionFlags.Above;
                     if (!hits.Exists(h => h.collider == other))
                     {
                         ControllerColliderHit hit = new ControllerColliderHit();
-                        hit.controller = this;
                         hit.collider = other;
-                        hit.normal = normal;
-                        hit.point = box.center - Vector3.Scale(normal, box.extents);
-                        hit.moveDirection = motion.normalized;
-                        hit.moveLength = motion.magnitude;
                         hits.Add(hit);
                     }
                 }
             }
             transform.position = position;
-            isGrounded = (flags & CollisionFlags.Below) != 0;
-            collisionFlags = flags;
-            velocity = Time.deltaTime > 0f ? (position - start) / Time.deltaTime : Vector3.zero;
             foreach (ControllerColliderHit hit in hits)
                 Host.SendMessage(gameObject, "OnControllerColliderHit", hit, true, SendMessageOptions.DontRequireReceiver);
-            return flags;
         }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move((speed + Physics.gravity) * Time.deltaTime);
-            return isGrounded;
-        }
-
     }
 
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
-        public float mass = 1f;
-
     }
 
     public struct LayerMask
@@ -235,29 +175,13 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { LayerMask m = new LayerMask(); m.value = value; return m; }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin;
-        public Vector3 direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
-    }
-
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.rigidbody; } }
     }
 
     public static class Physics
@@ -282,37 +206,15 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
         {
             RaycastHit hit;
             return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, distance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
         {
             return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers);
         }
 
         /// <summary>
@@ -331,7 +233,6 @@ namespace UnityEngine
                     continue;
                 Bounds b = c.bounds;
                 float near = 0f, far = best;
-                int nearAxis = -1;
                 bool miss = false;
                 for (int a = 0; a < 3 && !miss; a++)
                 {
@@ -348,11 +249,7 @@ namespace UnityEngine
                         t1 = t2;
                         t2 = t;
                     }
-                    if (t1 > near)
-                    {
-                        near = t1;
-                        nearAxis = a;
-                    }
+                    near = Math.Max(near, t1);
                     far = Math.Min(far, t2);
                     miss = near > far;
                 }
@@ -363,10 +260,6 @@ namespace UnityEngine
                 hitInfo.collider = c;
                 hitInfo.distance = near;
                 hitInfo.point = origin + dir * near;
-                Vector3 normal = Vector3.zero;
-                if (nearAxis >= 0)
-                    normal[nearAxis] = -Math.Sign(dir[nearAxis]);
-                hitInfo.normal = normal;
             }
             return found;
         }

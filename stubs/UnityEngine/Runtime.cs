@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get { return Host.FrameCount; } }
-
         internal static void Advance(float step)
         {
             deltaTime = step * timeScale;
@@ -115,8 +113,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool anyKey { get { return wasHeld.Count > 0; } }
-        public static bool anyKeyDown { get { return pressed.Count > 0; } }
     }
 
     public struct Resolution
@@ -130,8 +126,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; }
         public static int height { get; private set; }
-        public static bool fullScreen;
-
         /// <summary>
         /// The display's modes, smallest first.
         /// </summary>
@@ -161,7 +155,6 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset()
@@ -176,12 +169,6 @@ namespace UnityEngine
         Chinese = 6,
         English = 10,
         Unknown = 42
-    }
-
-    public enum RuntimePlatform
-    {
-        WindowsPlayer = 2,
-        Android = 11
     }
 
     public static class Application
@@ -215,8 +202,6 @@ namespace UnityEngine
 
         public static bool isEditor { get { return false; } }
 
-        public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
-
         /// <summary>
         /// Chinese where LANG starts with zh, English otherwise.
         /// </summary>
@@ -230,8 +215,6 @@ namespace UnityEngine
         }
 
         public static int loadedLevel { get { return Host.LoadedScene == null ? -1 : Host.SceneIndex(Host.LoadedScene); } }
-        public static string loadedLevelName { get { return Host.LoadedScene; } }
-
         public static void LoadLevel(string name)
         {
             Host.LoadScene(name);
@@ -251,11 +234,6 @@ namespace UnityEngine
             return new AsyncOperation();
         }
 
-        public static AsyncOperation LoadLevelAsync(int index)
-        {
-            return LoadLevelAsync(Host.SceneName(index));
-        }
-
         public static void Quit()
         {
             Host.Quit();
@@ -269,8 +247,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
     }
 
     public static class Debug
@@ -278,11 +254,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Host.AddLog(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogWarning(object message)
-        {
-            Host.AddLog("warning: " + message);
         }
 
         public static void LogError(object message)
@@ -339,9 +310,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
-        }
     }
 }

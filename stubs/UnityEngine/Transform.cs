@@ -175,11 +175,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         public void Translate(Vector3 translation)
         {
             Translate(translation, Space.Self);
@@ -200,11 +195,6 @@ namespace UnityEngine
             Translate(new Vector3(x, y, z), relativeTo);
         }
 
-        public void Rotate(Vector3 eulerAngles)
-        {
-            Rotate(eulerAngles, Space.Self);
-        }
-
         public void Rotate(Vector3 eulerAngles, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulerAngles);
@@ -222,17 +212,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z, Space relativeTo)
         {
             Rotate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-            rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -258,14 +237,9 @@ namespace UnityEngine
 
         public void LookAt(Vector3 worldPosition)
         {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
             Vector3 direction = worldPosition - position;
             if (direction.sqrMagnitude > 1e-12f)
-                rotation = Quaternion.LookRotation(direction, worldUp);
+                rotation = Quaternion.LookRotation(direction, Vector3.up);
         }
 
     }
