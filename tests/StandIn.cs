@@ -25,13 +25,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Writes the lines as a body-frames file and gives its path.
+        /// Starts the tracking service stand-in playing these body frames.
         /// </summary>
-        public static string FramesFile(params string[] lines)
+        public static StandIn Tracker(string arguments, params string[] frames)
         {
             string path = Path.GetTempFileName();
-            File.WriteAllLines(path, lines);
-            return path;
+            File.WriteAllLines(path, frames);
+            return new StandIn("TrackerService.exe", "\"" + path + "\" " + arguments, "waiting");
         }
 
         public static void WaitFor(Func<bool> condition)

@@ -17,7 +17,7 @@ namespace Tests
         [Fact]
         public void WindowsStartPassesTheInternetCheckAndRefusesTheLicence()
         {
-            using (new StandIn("TrackerService.exe", "\"" + StandIn.FramesFile("") + "\"", "waiting"))
+            using (StandIn.Tracker("", ""))
             {
                 Scene.Load(true, Scenes.WINDOWS_FIRST);
                 Assert.True(Host.RunUntil(() => Scene.Label("Invalid") != null, 10f));

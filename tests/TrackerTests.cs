@@ -19,7 +19,7 @@ namespace Tests
 
         private void Start(string arguments, params string[] frames)
         {
-            service = new StandIn("TrackerService.exe", "\"" + StandIn.FramesFile(frames) + "\" " + arguments, "waiting");
+            service = StandIn.Tracker(arguments, frames);
             renbeTro = RenbeTro.GetInstance();
             renbeTro.RegisterListener(recorder);
         }

@@ -25,7 +25,7 @@ namespace Tests
         /// </summary>
         private void StartAtCameraStep(int cameras, params string[] frames)
         {
-            service = new StandIn("TrackerService.exe", "\"" + StandIn.FramesFile(frames) + "\" --cameras " + cameras, "waiting");
+            service = StandIn.Tracker("--cameras " + cameras, frames);
             Scene.Load(true, Scenes.WINDOWS_FIRST);
             Assert.True(Host.RunUntil(() => Scene.Label("Invalid") != null, 10f));
             setting = GameObject.Find("Setting").GetComponent<TASetting>();
