@@ -2,12 +2,13 @@
 // the build's first scene, runs frames paced to the clock and feeds them the mouse and keys of a
 // script, printing the log as it goes.
 //
-//   Player.exe windows|android [--frames FILE] [--script FILE] [--seconds N] [--gui]
+//   Player.exe windows|android [--frames FILE] [--script FILE] [--seconds N] [--gui] [--mouse]
 //
 // windows starts the Windows build at the start-up check screen (the tracking service stand-in
 // must be running); android starts the Android build at the home screen, its activity stand-in
 // playing the frames file. A script line is "SECONDS mouse X Y", "SECONDS down", "SECONDS up" or
 // "SECONDS key NAME down|up" (mouse in screen pixels from the bottom left, key names of KeyCode).
+// --mouse starts the mouse version.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -22,7 +23,7 @@ public static class Player
 	{
 		if (args.Length < 1 || args[0] != "windows" && args[0] != "android")
 		{
-			Console.Error.WriteLine("usage: Player.exe windows|android [--frames FILE] [--script FILE] [--seconds N] [--gui]");
+			Console.Error.WriteLine("usage: Player.exe windows|android [--frames FILE] [--script FILE] [--seconds N] [--gui] [--mouse]");
 			return 2;
 		}
 		bool windows = args[0] == "windows";
@@ -51,6 +52,9 @@ public static class Player
 					break;
 				case "--gui":
 					printGui = true;
+					break;
+				case "--mouse":
+					TAGlobal.isMouseVersion = true;
 					break;
 			}
 		}

@@ -31,7 +31,7 @@ public static class Scenes
 		GameObject go = new GameObject(name);
 		if (parent != null)
 		{
-			go.transform.parent = parent;
+			go.transform.SetParent(parent, false);
 		}
 		go.transform.localPosition = new Vector3(x, y, z);
 		return go;
@@ -143,6 +143,17 @@ public static class Scenes
 			return c is MonoBehaviour ? Fill(c, depth + 1) : c;
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// Effects that their script switches on.
+	/// </summary>
+	static void Inactive(GameObject[] effects)
+	{
+		foreach (GameObject effect in effects)
+		{
+			effect.SetActive(false);
+		}
 	}
 
 	static Camera MakeCamera(string name, string tag, bool orthographic)
@@ -361,7 +372,10 @@ public static class Scenes
 		playerS.speedUpRate = PerLevel(1, 1.2f, 1.4f, 1.5f);
 		playerS.speedUpDis = PerLevel(0, 100, 100, 100);
 		playerS.addLifeEffect = Prefab<Transform>("addLifeEffect").gameObject;
-		playerS.addFinalEffect = Prefab<finalEffect>("addFinalEffect").gameObject;
+		finalEffect final = Fill(Prefab<finalEffect>("addFinalEffect"));
+		final.gapTime = 0.5f;
+		Inactive(final.Effects);
+		playerS.addFinalEffect = final.gameObject;
 		playerS.addSecond = Prefab<Transform>("addSecond").gameObject;
 		playerS.tipGos = new GameObject[] { Prefab<PRTip>("tip1").gameObject, Prefab<PRTip>("tip2").gameObject, Prefab<PRTip>("tip3").gameObject };
 		playerS.phizGos = new GameObject[] { Prefab<PRPhiz>("phiz1").gameObject, Prefab<PRPhiz>("phiz2").gameObject };
@@ -427,6 +441,7 @@ public static class Scenes
 		AddLifeBoard addLife = Prefab<AddLifeBoard>("addLifeBoard");
 		addLife.startLocalPos = new Vector3(0, 6, 0);
 		addLife.endLocalPos = new Vector3(0, 2, 0);
+		Inactive(Fill(addLife).particles);
 		ui.addLifeBoard = addLife.gameObject;
 		Fill(ui);
 
@@ -437,7 +452,9 @@ public static class Scenes
 		Fill(sound.AddComponent<PRSoundManager>());
 
 		GameController game = Add<GameController>("GameController");
-		game.timePerScene = new int[] { 90, 90, 90, 90 };
+		// Less than a level's run at full speed (about 60 s), so the time runs out unless the player
+		// takes bamboos (10 s each, one about every 40 of distance).
+		game.timePerScene = new int[] { 45, 45, 45, 45 };
 		game.paymentCoin = Fill(Prefab<FlyCoin>("paymentCoin")).gameObject;
 		game.calibrationPref = Calibration(Host.Prefab("Calibration"), true).gameObject;
 	}

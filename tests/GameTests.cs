@@ -16,6 +16,7 @@ namespace Tests
             Time.timeScale = 1;
             GameController.levelIndex = 0;
             GameController.firstTimeToPlay = true;
+            TAGlobal.isMouseVersion = false;
             PRPlayer.Reset();
         }
 
@@ -55,11 +56,13 @@ namespace Tests
         public void CollectablesAreCountedAndObstaclesCostHealthAndSpeed()
         {
             Load(0, false);
+            PRPlayer.mushroomCount = 99;
             Host.Frame();
             Assert.Equal(PRPlayer.PlayerState.STATE_INVINCIBLE, player.playerState);
             UnityEngine.Object.Instantiate(platform.props[0], new Vector3(0, 0, 3), Quaternion.identity);
             UnityEngine.Object.Instantiate(platform.props[1], new Vector3(0, 0, 6), Quaternion.identity);
-            Assert.True(Host.RunUntil(() => PRPlayer.mushroomCount == 1 && PRPlayer.bambooCount == 1, 6f));
+            Assert.True(Host.RunUntil(() => PRPlayer.mushroomCount == 100 && PRPlayer.bambooCount == 1, 6f));
+            Assert.Equal(3, PRPlayer.lifeCount);
 
             Assert.True(Host.RunUntil(() => player.playerState == PRPlayer.PlayerState.STATE_NORMAL, 4f));
             GameObject wood = (GameObject)UnityEngine.Object.Instantiate(platform.props[2], player.transform.position + new Vector3(0, 0, 3), Quaternion.identity);
@@ -68,6 +71,7 @@ namespace Tests
             Assert.Equal(75, PRPlayer.lifeTube);
             Assert.False(wood.GetComponent<PRProp>().CanHit);
             Assert.True(Travel(0.3f) < before * 0.9f);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("exception"));
         }
 
         private float Travel(float seconds)
@@ -77,12 +81,24 @@ namespace Tests
             return player.transform.position.z - z;
         }
 
+        /// <summary>
+        /// From now on the road's props are neither hit nor taken.
+        /// </summary>
+        private void RunPastProps()
+        {
+            foreach (GameObject prop in platform.props)
+                prop.GetComponent<BoxCollider>().enabled = false;
+            platform.cactusProps[0].GetComponent<BoxCollider>().enabled = false;
+        }
+
         [Fact]
-        public void TimeUpShowsTheCountdownThenGameOverWhereTheRightHandOpensTheRechargeView()
+        public void WithoutBambooTheTimeRunsOutThenCountdownThenGameOverWhereTheRightHandOpensTheRechargeView()
         {
             Load(0, false);
-            game.timePerScene = new[] { 2, 2, 2, 2 };
-            Assert.True(Host.RunUntil(() => Find<CountDownBoard>() != null, 5f));
+            RunPastProps();
+            Assert.True(Host.RunUntil(() => Find<TimeUpBoard>() != null || Find<FinalScoreBoard>() != null, 70f));
+            Assert.NotNull(Find<TimeUpBoard>());
+            Assert.True(Host.RunUntil(() => Find<CountDownBoard>() != null, 3f));
             Assert.Equal(PRPlayer.PlayerState.STATE_STOP, player.playerState);
             Assert.True(Host.RunUntil(() => Find<GameOverBoard>() != null, 12f));
             Assert.Null(Find<CountDownBoard>());
@@ -106,6 +122,43 @@ namespace Tests
             Scene.Play(Scene.Body(160, extras: "|33|0;0"));
             Assert.True(Host.RunUntil(() => Host.LoadedScene == "loading", 1f));
             Assert.Equal(1, GameController.levelIndex);
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("exception"));
+        }
+
+        [Fact]
+        public void InTheMouseVersionTheScoreBoardsNextButtonLoadsTheNextLevel()
+        {
+            TAGlobal.isMouseVersion = true;
+            Load(0, false);
+            platform.totalDistancePerScene = new float[] { 12, 12, 12, 12 };
+            Assert.True(Host.RunUntil(() => Find<PRNextButton>() != null, 20f));
+            Host.RunSeconds(1.5f);
+            Transform next = Find<PRNextButton>().transform;
+            Vector3 point = Find<PRUImanager>().uiCamera.WorldToScreenPoint(next.position + new Vector3(0.5f, 0.2f, 0));
+            Scene.Click(point.x, Screen.height - point.y);
+            Assert.Contains("scene loaded: loading", Host.Log);
+            Assert.Equal(1, GameController.levelIndex);
+        }
+
+        [Fact]
+        public void PayingAfterAGameOverRestartsTheFirstLevelWithTwoLives()
+        {
+            Load(1, false);
+            PRPlayer.lifeCount = 0;
+            PRPlayer.lifeTube = 0;
+            Assert.True(Host.RunUntil(() => Find<GameOverBoard>() != null, 12f));
+            Host.RunSeconds(1.5f);
+            Scene.Play(Scene.Body(160, extras: "|33|0;0"));
+            Assert.True(Host.RunUntil(() => AndroidActivity.Instance.RechargeViewOpen, 1f));
+            AndroidActivity.Instance.MakePaid();
+            Scene.Play(Scene.Body(160));
+            Assert.True(Host.RunUntil(() => Host.LoadedScene == "loading", 1f));
+            Assert.True(Host.RunUntil(() => Host.LoadedScene == "game", 10f));
+            Assert.Equal(0, GameController.levelIndex);
+            Host.Frame();
+            player = Find<PRPlayer>();
+            Assert.True(Host.RunUntil(() => player.playerState == PRPlayer.PlayerState.STATE_NORMAL, 6f));
+            Assert.Equal(2, PRPlayer.lifeCount);
         }
 
         [Fact]
@@ -131,8 +184,8 @@ namespace Tests
         public void RecycledRoadSegmentsReturnToThePoolOfTheirOwnType()
         {
             Load(0, false);
-            PRPlayer.lifeCount = 50;
-            Assert.True(Host.RunUntil(() => player.transform.position.z > 220, 120f));
+            RunPastProps();
+            Assert.True(Host.RunUntil(() => player.transform.position.z > 200, 45f));
             int checkedSegments = 0;
             foreach (PRRoadFlag road in UnityEngine.Object.FindObjectsOfType(typeof(PRRoadFlag)))
             {

@@ -28,6 +28,9 @@ public class Calrevia : MonoBehaviour
 
     public void restartGameAfterPay(string data)
     {
+        GameController.levelIndex = 0;
+        PRPlayer.Reset();
+        GameController.reduiceCoin = true;
         Application.LoadLevelAsync("loading");
     }
 
