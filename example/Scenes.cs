@@ -261,10 +261,14 @@ public static class Scenes
 		ct.calibrationS = Calibration(Make("Calibration"), false);
 		ct.tutotialS = Tutorial(root, ct.calibrationS);
 		Fill(Add<CTBg>("background")).gameObject.AddComponent<tk2dSprite>();
-		CTMirror mirror = Add<CTMirror>("mirror");
-		mirror.buttonPos = new Vector2(1100, 620);
-		mirror.buttonDefault = Texs("mirror_button", 150, 60);
-		Fill(mirror);
+		// The mirror button calls the Android activity alone.
+		if (!windows)
+		{
+			CTMirror mirror = Add<CTMirror>("mirror");
+			mirror.buttonPos = new Vector2(1100, 620);
+			mirror.buttonDefault = new Texture2D[] { Tex("mirror_button_cn", 150, 60), Tex("mirror_button", 150, 60) };
+			Fill(mirror);
+		}
 	}
 
 	/// <summary>
@@ -455,7 +459,8 @@ public static class Scenes
 		// Less than a level's run at full speed (about 60 s), so the time runs out unless the player
 		// takes bamboos (10 s each, one about every 40 of distance).
 		game.timePerScene = new int[] { 45, 45, 45, 45 };
-		game.paymentCoin = Fill(Prefab<FlyCoin>("paymentCoin")).gameObject;
+		// The coin asks the Android activity for its count.
+		game.paymentCoin = windows ? Host.Prefab("paymentCoin") : Fill(Prefab<FlyCoin>("paymentCoin")).gameObject;
 		game.calibrationPref = Calibration(Host.Prefab("Calibration"), true).gameObject;
 	}
 

@@ -57,6 +57,25 @@ namespace Tests
         }
 
         /// <summary>
+        /// A body from face to hip (y 60 to 150 of 240) stands in texture rows 41 to 98; a head at
+        /// the top edge is too close, a hip at the bottom edge is not.
+        /// </summary>
+        [Fact]
+        public void TheSilhouetteStandsUprightAndAHeadAtTheTopEdgeIsTooClose()
+        {
+            string body = Scene.Body(160);
+            Scene.Load(false, "CalibrationAndTutorial", body);
+            Color32[] silhouette = TASilhouetteData.getInstance().silhouette;
+            Assert.True(Host.RunUntil(() => silhouette[0].r == 47, 1f));
+            Assert.Equal(new[] { 41, 98 }, Scene.BodyRows(silhouette, p => p.r == 157));
+            Assert.False(Calrevia.positionTooClose);
+            Scene.Play(body.Replace("160;60;", "160;2;"));
+            Assert.True(Host.RunUntil(() => Calrevia.positionTooClose, 1f));
+            Scene.Play("160;238;" + body.Substring(8));
+            Assert.True(Host.RunUntil(() => !Calrevia.positionTooClose, 1f));
+        }
+
+        /// <summary>
         /// Both hands above the face, the right one at the far right for a second, then near the
         /// middle for a second: each target of each tutorial step is reached in turn.
         /// </summary>

@@ -58,6 +58,14 @@ namespace Tests
             Host.Frame();
         }
 
+        /// <summary>
+        /// The lowest and the highest texture row (row 0 at the bottom) that holds a body pixel.
+        /// </summary>
+        public static int[] BodyRows(Color32[] silhouette, System.Predicate<Color32> body)
+        {
+            return new[] { System.Array.FindIndex(silhouette, body) / TAGlobal.g_SilhouetteWidth, System.Array.FindLastIndex(silhouette, body) / TAGlobal.g_SilhouetteWidth };
+        }
+
         public static GUICall Label(string text)
         {
             return GUI.Recorded.Find(c => c.kind == "Label" && c.text == text);

@@ -15,6 +15,7 @@ namespace Tests
         public void Dispose()
         {
             Host.Reset();
+            TASilhouetteData.getInstance().setSilhouetteType(TASilhouetteData.silhouetteType.TYPE_VIDEO);
             RenbeTro.ReleaseInstance();
             service.Dispose();
         }
@@ -75,6 +76,21 @@ namespace Tests
             Assert.True(WaitUntil(() => TAGlobal.hasReceiveSilhoute && Array.Exists(silhouette, p => p.r == 157 && p.a == 255)));
             Assert.True(WaitUntil(() => global::Calrevia.positionTooClose));
             Assert.True(WaitUntil(() => !global::Calrevia.positionTooClose));
+        }
+
+        /// <summary>
+        /// A body from face to hip (y 60 to 150 of 240) stands in texture rows 41 to 98, as in the
+        /// colour format.
+        /// </summary>
+        [Fact]
+        public void TheGraySilhouetteStandsUpright()
+        {
+            StartAtCameraStep(1, Scene.Body(160));
+            Assert.True(Host.RunUntil(() => Host.LoadedScene == "CalibrationAndTutorial", 2f));
+            TASilhouetteData data = TASilhouetteData.getInstance();
+            data.setSilhouetteType(TASilhouetteData.silhouetteType.TYPE_GRAY);
+            Assert.True(WaitUntil(() => Array.Exists(data.silhouette, p => p.a == 170) && Scene.BodyRows(data.silhouette, p => p.a == 170)[0] == 41));
+            Assert.Equal(new[] { 41, 98 }, Scene.BodyRows(data.silhouette, p => p.a == 170));
         }
 
         [Fact]

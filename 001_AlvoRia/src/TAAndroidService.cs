@@ -65,8 +65,8 @@ public class TAAndroidService : MonoBehaviour {
 	private void checkTooClose(byte[] data){
 		int numOne = 0;
 		int max = TAGlobal.g_SilhouetteWidth * TAGlobal.g_SilhouetteHeight - 1;
-		// Scans the bottom three rows: with 160x120 that is indexes 18720 to 19199, which is 480
-		// pixels.
+		// Scans the last three rows, the top of the picture: with 160x120 that is indexes 18720 to
+		// 19199, which is 480 pixels.
 		int min = TAGlobal.g_SilhouetteWidth * TAGlobal.g_SilhouetteHeight - 3*TAGlobal.g_SilhouetteWidth;
 		for(int i = max;i>= min;i--){
 			if(data[i] != 0){

@@ -215,7 +215,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 						for (int j = (int)TAGlobal.g_SilhouetteWidth - 1; j >=0 ; --j)
 						{
 							int indicatorIndex = ((int)TAGlobal.g_SilhouetteHeight - 1 - i) * (int)TAGlobal.g_SilhouetteWidth + j;
-							if (indicatorBuffer[indicatorIndex] == 0)
+							if (indicatorBuffer[i * (int)TAGlobal.g_SilhouetteWidth + j] == 0)
 							{
 								silhouetteDataS.silhouette[indicatorIndex] = new Color32(255,255,0,0);
 							}

@@ -124,15 +124,18 @@ public class AndroidActivity
     }
 
     /// <summary>
-    /// The silhouette of the current body, a byte a pixel (1 for the body), or null with nobody in
-    /// view.
+    /// The silhouette of the current body, a byte a pixel (1 for the body), bottom row first as a
+    /// texture's rows go, or null with nobody in view.
     /// </summary>
     public byte[] getIndicatorData()
     {
         if (!current.HasBody)
             return null;
         bool[] mask = Body().Mask(SILHOUETTE_WIDTH, SILHOUETTE_HEIGHT);
-        return System.Array.ConvertAll(mask, m => (byte)(m ? 1 : 0));
+        byte[] data = new byte[mask.Length];
+        for (int i = 0; i < data.Length; i++)
+            data[i] = (byte)(mask[(SILHOUETTE_HEIGHT - 1 - i / SILHOUETTE_WIDTH) * SILHOUETTE_WIDTH + i % SILHOUETTE_WIDTH] ? 1 : 0);
+        return data;
     }
 
     public int getCoinCount()
