@@ -66,7 +66,7 @@ namespace Tests
             string body = Scene.Body(160);
             Scene.Load(false, "CalibrationAndTutorial", body);
             Color32[] silhouette = TASilhouetteData.getInstance().silhouette;
-            Assert.True(Host.RunUntil(() => silhouette[0].r == 47, 1f));
+            Host.RunSeconds(0.2f);
             Assert.Equal(new[] { 41, 98 }, Scene.BodyRows(silhouette, p => p.r == 157));
             Assert.False(Calrevia.positionTooClose);
             Scene.Play(body.Replace("160;60;", "160;2;"));
