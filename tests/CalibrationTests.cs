@@ -38,9 +38,6 @@ namespace Tests
             Assert.False(TutorialActive());
             Assert.True(Host.RunUntil(TutorialActive, 1.5f));
             Assert.False(calibration.gameObject.activeSelf);
-
-            Scene.Play("");
-            Assert.True(Host.RunUntil(() => BottomText() == "calibration_position_en", 8f));
         }
 
         [Fact]

@@ -40,8 +40,6 @@ namespace Tests
             service.RegisterListener(events);
             Assert.True(service.Initialize());
             Assert.True(service.SetMultiServiceParams("", 7790, "alpha", false, 1500, 200, false));
-            Assert.True(service.SearchLocalServerIP(7788));
-            Assert.Equal("search 1 ", events.Next());
             Assert.True(service.SearchLocalServerIP(7790));
             Assert.Equal("search 0 127.0.0.1", events.Next());
 

@@ -24,7 +24,6 @@ public class ComboBox
 	public int SelectedItemIndex
 	{
 		get { return selectedItemIndex; }
-		set { selectedItemIndex = value; }
 	}
 
 	public void setPosAndSize(Rect rect)

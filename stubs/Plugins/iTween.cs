@@ -10,11 +10,8 @@ public class iTween : MonoBehaviour
 	public enum EaseType
 	{
 		linear,
-		easeInQuad,
-		easeOutQuad,
 		easeInOutQuad,
 		easeInBack,
-		easeOutBack,
 		easeOutExpo
 	}
 
@@ -203,7 +200,7 @@ public class iTween : MonoBehaviour
 
 	/// <summary>
 	/// Sends the method named under the key to its target (key + "target"), by default this
-	/// object, with its parameters (key + "params") or the given value.
+	/// object, with the given value.
 	/// </summary>
 	void Callback(string key, object value)
 	{
@@ -213,10 +210,6 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		GameObject target = args.Contains(key + "target") ? (GameObject)args[key + "target"] : gameObject;
-		if (args.Contains(key + "params"))
-		{
-			value = args[key + "params"];
-		}
 		if (value == null)
 		{
 			target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
@@ -233,17 +226,10 @@ public class iTween : MonoBehaviour
 		{
 			case EaseType.linear:
 				return t;
-			case EaseType.easeInQuad:
-				return t * t;
-			case EaseType.easeOutQuad:
-				return -t * (t - 2f);
 			case EaseType.easeInOutQuad:
 				return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
 			case EaseType.easeInBack:
 				return t * t * (2.70158f * t - 1.70158f);
-			case EaseType.easeOutBack:
-				t -= 1f;
-				return t * t * (2.70158f * t + 1.70158f) + 1f;
 			default:
 				return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 		}

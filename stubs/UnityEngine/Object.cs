@@ -1,6 +1,6 @@
 // The engine stand-in (stubs/UnityEngine). The engine of the Unity 4 era is not rebuilt: this is a
 // plain stand-in with only the members the game scripts call, running them the way the engine
-// does (see ../../README.md and ../shared/DESIGN.md): objects and a real transform hierarchy,
+// does (see ../../README.md): objects and a real transform hierarchy,
 // messages found by name, fixed-step time, scenes built by the host, box-collider physics,
 // recorded GUI, real texture pixels. Host.cs is its host side.
 using System;

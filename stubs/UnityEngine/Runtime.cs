@@ -119,7 +119,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
     }
 
     public static class Screen
@@ -142,7 +141,6 @@ namespace UnityEngine
             Resolution r = new Resolution();
             r.width = w;
             r.height = h;
-            r.refreshRate = 60;
             return r;
         }
 
@@ -270,7 +268,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get; internal set; }
 
         public override string ToString()
         {
@@ -303,7 +300,6 @@ namespace UnityEngine
                     continue;
                 TextAsset asset = new TextAsset();
                 asset.name = Path.GetFileName(path);
-                asset.bytes = File.ReadAllBytes(file);
                 asset.text = File.ReadAllText(file);
                 return asset;
             }

@@ -9,8 +9,9 @@ using FenreRen.Impl.Helpers;
 namespace FenreRen.Impl
 {
     /// <summary>
-    /// A small JSON converter of public fields: objects by their fields' names, lists and arrays
-    /// as JSON arrays, strings, numbers, booleans and null. Keys with no field are skipped.
+    /// A small JSON converter of public fields: objects by their fields' names, strings, numbers,
+    /// booleans and null, and when read, JSON arrays as lists and arrays. Keys with no field are
+    /// skipped.
     /// </summary>
     public static class Converter
     {
@@ -45,25 +46,9 @@ namespace FenreRen.Impl
             {
                 sb.Append((bool)value ? "true" : "false");
             }
-            else if (value is Enum)
-            {
-                sb.Append(Convert.ToInt64(value, CultureInfo.InvariantCulture));
-            }
             else if (value is IFormattable)
             {
                 sb.Append(((IFormattable)value).ToString(null, CultureInfo.InvariantCulture));
-            }
-            else if (value is IEnumerable)
-            {
-                sb.Append('[');
-                string separator = "";
-                foreach (object item in (IEnumerable)value)
-                {
-                    sb.Append(separator);
-                    Write(sb, item);
-                    separator = ",";
-                }
-                sb.Append(']');
             }
             else
             {
