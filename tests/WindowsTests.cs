@@ -89,7 +89,7 @@ namespace Tests
             Assert.True(Host.RunUntil(() => Host.LoadedScene == "CalibrationAndTutorial", 2f));
             TASilhouetteData data = TASilhouetteData.getInstance();
             data.setSilhouetteType(TASilhouetteData.silhouetteType.TYPE_GRAY);
-            Assert.True(WaitUntil(() => Array.Exists(data.silhouette, p => p.a == 170) && Scene.BodyRows(data.silhouette, p => p.a == 170)[0] == 41));
+            Assert.True(WaitUntil(() => Scene.BodyRows(data.silhouette, p => p.a == 170)[0] == 41));
             Assert.Equal(new[] { 41, 98 }, Scene.BodyRows(data.silhouette, p => p.a == 170));
         }
 
