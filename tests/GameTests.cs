@@ -134,6 +134,7 @@ namespace Tests
             Assert.True(Host.RunUntil(() => Find<PRNextButton>() != null, 20f));
             Host.RunSeconds(1.5f);
             Transform next = Find<PRNextButton>().transform;
+            Assert.Equal("next_button_en", next.GetComponent<tk2dSprite>().CurrentSprite.name);
             Vector3 point = Find<PRUImanager>().uiCamera.WorldToScreenPoint(next.position + new Vector3(0.5f, 0.2f, 0));
             Scene.Click(point.x, Screen.height - point.y);
             Assert.Contains("scene loaded: loading", Host.Log);

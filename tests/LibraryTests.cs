@@ -67,6 +67,10 @@ namespace Tests
             Assert.True(Host.RunUntil(() => input.gestureId == 27, 0.2f));
             Host.Frame();
             Assert.Equal(-1, input.gestureId);
+
+            input.reset();
+            calrevia.SendMessage("setGestureId", "27");
+            Assert.False(Host.RunUntil(() => input.gestureId == 27, 2f));
         }
 
         private static byte[] Encode(params uint[] values)

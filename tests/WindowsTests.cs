@@ -91,6 +91,11 @@ namespace Tests
             data.setSilhouetteType(TASilhouetteData.silhouetteType.TYPE_GRAY);
             Assert.True(WaitUntil(() => Scene.BodyRows(data.silhouette, p => p.a == 170)[0] == 41));
             Assert.Equal(new[] { 41, 98 }, Scene.BodyRows(data.silhouette, p => p.a == 170));
+
+            ((TAWindowService)UnityEngine.Object.FindObjectOfType(typeof(TAWindowService))).OnIndicatorUpdate(new byte[160 * 120], 160 * 120, 160, 120, 0);
+            data.setSilhouetteType(TASilhouetteData.silhouetteType.TYPE_VIDEO);
+            Host.Frame();
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("exception"));
         }
 
         [Fact]

@@ -89,7 +89,10 @@ public class Calrevia : MonoBehaviour
     {
         // Semicolon-separated joint values; the timer resets only if parsing succeeds.
         string[] parts = datas.Split(new char[] { ';' });
-        _bodyDataManager.ReceiveBodyDataStr(parts);
+        if (_bodyDataManager != null)
+        {
+            _bodyDataManager.ReceiveBodyDataStr(parts);
+        }
         trackingTimeCount = 0f;
     }
 
@@ -128,7 +131,10 @@ public class Calrevia : MonoBehaviour
 
     public void setGestureId(int gestureId)
     {
-        _gestureMananger.ReceiveLGesture(gestureId);
+        if (_gestureMananger != null)
+        {
+            _gestureMananger.ReceiveLGesture(gestureId);
+        }
     }
 
     public void stopJavaService()

@@ -51,11 +51,11 @@ public class PRNextButton : PRButton {
             {
                 if (levelIndex >= 3)
                 {
-                    spriteS.spriteId = spriteS.GetSpriteIdByName("replay_button");
+                    spriteS.spriteId = spriteS.GetSpriteIdByName("replay_button" + (isChineseVersion ? "" : "_en"));
                 }
                 else
                 {
-                    spriteS.spriteId = spriteS.GetSpriteIdByName("next_button");
+                    spriteS.spriteId = spriteS.GetSpriteIdByName("next_button" + (isChineseVersion ? "" : "_en"));
                 }
             }
 

@@ -57,7 +57,8 @@ public class TAExitBtn : MonoBehaviour
 			if(enableRun)
 			{
 				// The button hides after the mouse x stays unchanged for more than 3 seconds while
-				// the cursor is off the button. Only x is checked.
+				// the cursor is off the button; a move or the cursor on it starts the count again.
+				// Only x is checked.
 				if(lastPosx == Input.mousePosition.x && !mouseIn)
 				{
 					timeCounter += Time.deltaTime;
@@ -66,6 +67,10 @@ public class TAExitBtn : MonoBehaviour
 						timeCounter = 0;
 						enableRun = false;
 					}
+				}
+				else
+				{
+					timeCounter = 0;
 				}
 				
 			}else{

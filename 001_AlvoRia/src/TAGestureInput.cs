@@ -44,6 +44,7 @@ public class TAGestureInput : MonoBehaviour, IActivable, IGestureResponder
 	void Update() 
 	{
 		if(isDelaying){
+			isGetGesture = false;
 			delayCounter += Time.deltaTime;
 			if(delayCounter > 1.5f){
 				delayCounter = 0;

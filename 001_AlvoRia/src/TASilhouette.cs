@@ -23,11 +23,12 @@ public class TASilhouette : MonoBehaviour
     void Update()
     {
         // Uses real time, so the rate holds even when Time.timeScale is changed; the surplus
-        // carries over to keep the average.
+        // under 0.1 s carries over to keep the average, so a late start or a stall does not
+        // lift the cap.
         timeCounter += Time.realtimeSinceStartup - lastTime;
         if (timeCounter > 0.1f)
         {
-            timeCounter -= 0.1f;
+            timeCounter %= 0.1f;
             if (silhouetteDataS.silhouette != null && TAGlobal.hasReceiveSilhoute)
             {
                 if (hasChangeAlpha == false)

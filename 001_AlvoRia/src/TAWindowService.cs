@@ -207,7 +207,10 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 	
 	private void processIndicatorDataGray()
 	{
-		if (indicatorBuffer == null)
+		// The callback thread may replace the buffer meanwhile, so one buffer is read throughout;
+		// one left from the other mode does not fit this one and is skipped.
+		byte[] indicatorBuffer = this.indicatorBuffer;
+		if (indicatorBuffer == null || indicatorBuffer.Length != TAGlobal.g_SilhouetteHeight * TAGlobal.g_SilhouetteWidth)
 			return;
 		// Gray mode: one byte per pixel, 0 means background; rows are flipped for the texture.
 		for (int i = (int)TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
@@ -226,13 +229,15 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 						}
 				}
 		
-		// Clearing marks the buffer as consumed so the same frame is not converted twice.
-		indicatorBuffer = null;
+		// Clearing marks the buffer as consumed so the same frame is not converted twice; a newer
+		// one is kept.
+		System.Threading.Interlocked.CompareExchange(ref this.indicatorBuffer, null, indicatorBuffer);
 	}
 	
 	private void processIndicatorDataVideo()
 	{
-		if (indicatorBuffer == null)
+		byte[] indicatorBuffer = this.indicatorBuffer;
+		if (indicatorBuffer == null || indicatorBuffer.Length != TAGlobal.g_SilhouetteHeight * TAGlobal.g_SilhouetteWidth * 4)
 			return;
 		
 		for (int i = (int)TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
@@ -259,7 +264,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		}
 		
 		checkTooClose();
-		indicatorBuffer = null;
+		System.Threading.Interlocked.CompareExchange(ref this.indicatorBuffer, null, indicatorBuffer);
 	}
 	
 	/// <summary>

@@ -204,7 +204,7 @@ namespace AlvoRia
    			int xpx1 = xend;
    			double itmp = 0;
 
-   			float intery = yend + gradient;  // first y-intersection for the main loop
+   			float intery = yend;  // first y-intersection for the main loop
    
    			//handle second endpoint
    			xend = x2;
@@ -229,7 +229,7 @@ namespace AlvoRia
 
    			//main loop
 
-   			for (int x = xpx1 + 1; x <= xpx2; x++) {
+   			for (int x = xpx1; x < xpx2; x++) {
        			//fpart and 1-fpart equals to 1
        
        			itmp = (1 - (intery % 1));
