@@ -13,11 +13,22 @@ namespace Tests
 
         public void Dispose()
         {
-            System.Diagnostics.Process helper = RenbeTroImpl.CheckMServiceProcess();
+            System.Diagnostics.Process helper = Helper();
             service.Uninitialize();
             if (helper != null)
                 helper.WaitForExit(5000);
             RenbeTro.ReleaseInstance();
+        }
+
+        /// <summary>
+        /// The running helper as a process object of the test's own, which Uninitialize does not
+        /// dispose.
+        /// </summary>
+        private static System.Diagnostics.Process Helper()
+        {
+            System.Diagnostics.Process helper = RenbeTroImpl.CheckMServiceProcess();
+            try { return helper == null ? null : System.Diagnostics.Process.GetProcessById(helper.Id); }
+            catch (ArgumentException) { return null; }
         }
 
         [Fact]
@@ -28,6 +39,7 @@ namespace Tests
             Assert.NotNull(helper);
             Assert.True(service.Initialize());
             Assert.Same(helper, RenbeTroImpl.CheckMServiceProcess());
+            helper = Helper();
             Assert.True(service.Uninitialize());
             Assert.True(helper.WaitForExit(5000));
             Assert.Null(RenbeTroImpl.CheckMServiceProcess());
@@ -83,6 +95,8 @@ namespace Tests
             other.StopService();
             Assert.Equal("unregistered " + otherSession + " 1", events.Next());
             other.Uninitialize();
+            Assert.Equal("disconnected", events.Next());
+            ((FenreRen.Impl.IProtocolListener)service).OnProtocolReceived("{\"onServerDisconnected\":{}}");
             Assert.Equal("disconnected", events.Next());
             second.Dispose();
         }

@@ -111,9 +111,7 @@ namespace IxraVia.Impl
             }
             else
             {//Already running
-                // Unlike the first branch, this one does not null-check the pipe client before
-                // calling StartService.
-                if (mRenbeTro.GetNamedPipeClient().StartService(sessionId))
+                if (mRenbeTro.GetNamedPipeClient() != null && mRenbeTro.GetNamedPipeClient().StartService(sessionId))
                 {
                     string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("initMultiServiceClient").end2();
                     if (mRenbeTro.GetNamedPipeClient() != null)
@@ -231,6 +229,10 @@ namespace IxraVia.Impl
                 {
                 }
 
+                // The killed process is no longer the running helper.
+                if (RenbeTroImpl.mMServiceProcess == mMServiceProcess)
+                    RenbeTroImpl.mMServiceProcess = null;
+                mMServiceProcess.Dispose();
                 mMServiceProcess = null;
                 return ret;
             }
@@ -452,16 +454,17 @@ namespace IxraVia.Impl
 
         /// <summary>
         /// Handles the JSON text form of events; the event kind is found by substring search in the
-        /// raw text, not taken from the parsed object.
+        /// text before the first ':', which holds the event's name, not taken from the parsed object.
         /// </summary>
         public void OnProtocolReceived(string protocol)
         {
             int iPos = protocol.IndexOf("{");
             int iLastPos = protocol.LastIndexOf("}");
             string sJsonstring = "";
-            // Only text containing a brace pair is treated as JSON; "onServerDisconnected" is also
-            // matched when no braces are found.
-            if (iLastPos > iPos && iPos != -1)
+            string sKind = protocol.IndexOf(":") == -1 ? protocol : protocol.Substring(0, protocol.IndexOf(":"));
+            // Text containing a brace pair is treated as JSON; "onServerDisconnected" carries no
+            // values and is matched with or without braces.
+            if (iLastPos > iPos && iPos != -1 && sKind.IndexOf("onServerDisconnected") == -1)
             {
                 // Takes everything from the first "{" through the last "}", inclusive.
                 sJsonstring = protocol.Substring(iPos, (iLastPos - iPos + "}".Length));
@@ -472,16 +475,14 @@ namespace IxraVia.Impl
                 // skipped.
                 try { clientevent = Converter.Deserialize<ClientEvent>(sJsonstring); }
                 catch { }
-                // This else-if order matters because each branch is matched by substring, so the
-                // first name found in the text wins.
-                if (protocol.IndexOf("onFinishSearchServer") != -1)
+                if (sKind.IndexOf("onFinishSearchServer") != -1)
                 { //"{"onFinishSearchServer":{"erc":0,"lip":"192.168.55.1"}}
                     if (m_OnFinishedServerSearchHandler != null && clientevent != null)
                     {
                         m_OnFinishedServerSearchHandler(clientevent.cb.erc, clientevent.cb.lip);
                     }
                 }
-                else if (protocol.IndexOf("onClientServiceStart") != -1)
+                else if (sKind.IndexOf("onClientServiceStart") != -1)
                 { //"{"onClientServiceStart":{"erc":0,"msg":"FenreRen Initialized. S-B:C+19D"}}
                     if (m_OnStartedClientServiceHandler != null && clientevent != null)
                     {
@@ -496,28 +497,28 @@ namespace IxraVia.Impl
                         m_OnStartedClientServiceHandler(clientevent.cb.erc, msg);
                     }
                 }
-                else if (protocol.IndexOf("onClientServiceStop") != -1)
+                else if (sKind.IndexOf("onClientServiceStop") != -1)
                 { //"{"onClientServiceStop":{"erc":0}}
                     if (m_OnStoppedClientServiceHandler != null && clientevent != null)
                     {
                         m_OnStoppedClientServiceHandler(clientevent.cb.erc);
                     }
                 }
-                else if (protocol.IndexOf("onClientRegistered") != -1)
+                else if (sKind.IndexOf("onClientRegistered") != -1)
                 { //"{"onClientRegistered":{"ssid":"b700f6c6d86a7b02e51fd36f42ac0960","cip":"192.168.3.15","ttc":2}}
                     if (m_OnRegisteredOtherClientHandler != null && clientevent != null)
                     {
                         m_OnRegisteredOtherClientHandler(clientevent.cb.ssid, clientevent.cb.cip, clientevent.cb.ttc);
                     }
                 }
-                else if (protocol.IndexOf("onClientUnregistered") != -1)
+                else if (sKind.IndexOf("onClientUnregistered") != -1)
                 { //{"onClientUnregistered":{"ssid":"b700f6c6d86a7b02e51fd36f42ac0960","ttc":1}}
                     if (m_OnUnregisteredOtherClientHandler != null && clientevent != null)
                     {
                         m_OnUnregisteredOtherClientHandler(clientevent.cb.ssid, clientevent.cb.ttc);
                     }
                 }
-                else if (protocol.IndexOf("onCommand") != -1 || protocol.IndexOf("onBroadcastCommand") != -1)
+                else if (sKind.IndexOf("onCommand") != -1 || sKind.IndexOf("onBroadcastCommand") != -1)
                 {
                     //{"onCommand":{"fxm":{"cid":"dummy Sender name-0x6ae","code":"text","msg":"text data from sender"}}}
                     //{"onBroadcastCommand":{"fxm":{"cid":"dummy Sender name-0x168","code":"text","msg":"text data from sender"}}}
@@ -527,7 +528,7 @@ namespace IxraVia.Impl
                     }
                 }
             }
-            else if (protocol.IndexOf("onServerDisconnected") != -1)
+            else if (sKind.IndexOf("onServerDisconnected") != -1)
             { //{"onServerDisconnected":{}}
                 if (m_OnDisconnectedServerHandler != null)
                 {
