@@ -461,7 +461,7 @@ namespace IxraVia.Impl
             int iPos = protocol.IndexOf("{");
             int iLastPos = protocol.LastIndexOf("}");
             string sJsonstring = "";
-            string sKind = protocol.IndexOf(":") == -1 ? protocol : protocol.Substring(0, protocol.IndexOf(":"));
+            string sKind = protocol.Split(':')[0];
             // Text containing a brace pair is treated as JSON; "onServerDisconnected" carries no
             // values and is matched with or without braces.
             if (iLastPos > iPos && iPos != -1 && sKind.IndexOf("onServerDisconnected") == -1)
