@@ -22,29 +22,29 @@ namespace AlvoRia
             // X is mirrored as 320 minus the raw value, so raw 100 gives 220. The subtraction is
             // unsigned, so a raw value above 320 wraps to a large number instead of going
             // negative.
-            lbodyData.hip = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.upBody = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.shoulderL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.shoulderR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.neck = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.face = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.elbowL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.handL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.elbowR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-            lbodyData.handR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
+            lbodyData.hip = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.upBody = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.shoulderL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.shoulderR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.neck = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.face = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.elbowL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.handL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.elbowR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+            lbodyData.handR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
             lbodyData.gestureID = (int)ReadUInt32(bytes);
             if (bodyCount == 2u)
             {
-                rbodyData.hip = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.upBody = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.shoulderL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.shoulderR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.neck = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.face = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.elbowL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.handL = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.elbowR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
-                rbodyData.handR = new Vector2((float)(320u - ReadUInt32(bytes)), (float)ReadUInt32(bytes));
+                rbodyData.hip = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.upBody = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.shoulderL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.shoulderR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.neck = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.face = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.elbowL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.handL = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.elbowR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
+                rbodyData.handR = new Vector2(320u - ReadUInt32(bytes), ReadUInt32(bytes));
                 rbodyData.gestureID = (int)ReadUInt32(bytes);
             }
         }

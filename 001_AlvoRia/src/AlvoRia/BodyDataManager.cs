@@ -89,19 +89,19 @@ namespace AlvoRia
         /// elbowL, handL, elbowR, handR. A short array or bad text throws before the update flags
         /// are set.
         /// </summary>
-        public void ReceiveBodyDataStr(string[] bytes)
+        public void ReceiveBodyDataStr(string[] values)
         {
             int index = 0;
-            _lBodyData.hip = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.upBody = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.shoulderL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.shoulderR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.neck = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.face = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.elbowL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.handL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.elbowR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
-            _lBodyData.handR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(bytes[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.hip = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.upBody = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.shoulderL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.shoulderR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.neck = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.face = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.elbowL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.handL = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.elbowR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
+            _lBodyData.handR = new Vector2(TAGlobal.g_CameraResolutionWidth - int.Parse(values[index++]) * TAGlobal.g_CameraRatio_X, int.Parse(values[index++]) * TAGlobal.g_CameraRatio_Y);
             _rBodyData = null;
             _lBodyDataUpdated = true;
             _rBodyDataUpdated = false;
@@ -110,19 +110,19 @@ namespace AlvoRia
         /// <summary>
         /// Simulated input: values are only scaled, not mirrored, and need at least 20 ints.
         /// </summary>
-        public void ReceiveBodyData2(int[] bytes)
+        public void ReceiveBodyData2(int[] values)
         {
             int index = 0;
-            _lBodyData.hip = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.upBody = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.shoulderL = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.shoulderR = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.neck = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.face = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.elbowL = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.handL = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.elbowR = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
-            _lBodyData.handR = new Vector2(bytes[index++] * simulateRatio, bytes[index++] * simulateRatio);
+            _lBodyData.hip = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.upBody = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.shoulderL = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.shoulderR = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.neck = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.face = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.elbowL = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.handL = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.elbowR = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
+            _lBodyData.handR = new Vector2(values[index++] * simulateRatio, values[index++] * simulateRatio);
             _rBodyData = null;
             _lBodyDataUpdated = true;
             _rBodyDataUpdated = false;
@@ -180,7 +180,7 @@ namespace AlvoRia
         /// Turns off every registered detector except the given one; pass null to turn all of them
         /// off.
         /// </summary>
-        public void JustActiveResponder(IBodyDataDetector detector)
+        public void JustActiveDetector(IBodyDataDetector detector)
         {
             foreach (IBodyDataDetector item in _detectors)
             {
@@ -188,7 +188,7 @@ namespace AlvoRia
             }
         }
 
-        public bool ContainsResponder(IBodyDataDetector value)
+        public bool ContainsDetector(IBodyDataDetector value)
         {
             return _detectors.Contains(value);
         }
