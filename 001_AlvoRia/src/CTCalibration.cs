@@ -42,7 +42,7 @@ public class CTCalibration : MonoBehaviour {
     /// Indexed by ShowBottomText: 0-2 overlap, 3-7 warnings, 8 position prompt, 9-12 step hints, 13
     /// complete. Both language arrays must keep this same order and length.
     /// </summary>
-    private string[] bottomSptitesText_Cn = {"calibration_overlap_left_cn", 
+    private string[] bottomSpritesText_Cn = {"calibration_overlap_left_cn", 
 											 "calibration_overlap_right_cn", 
 											 "calibration_overlap_both_cn", 
 											 "calibration_bad_image_quality_cn", 
@@ -56,7 +56,7 @@ public class CTCalibration : MonoBehaviour {
 											 "calibration_rightstep_cn", 
 											 "calibration_leftstep_cn", 
 											 "calibration_complete_cn"};	//处理中文版文本
-    private string[] bottomSptitesText_En = {"calibration_overlap_left_en", 
+    private string[] bottomSpritesText_En = {"calibration_overlap_left_en", 
 											 "calibration_overlap_right_en", 
 											 "calibration_overlap_both_en", 
 											 "calibration_bad_image_quality_en", 
@@ -76,7 +76,7 @@ public class CTCalibration : MonoBehaviour {
     private float value;		// 箭头移动到位置的目标X值
     private float countDownTime;	// 开始人物剪影的倒计时时间
     private bool startCalibration;	// 是否开始校正
-    private bool finsihCalibration;	// 是否结束校正
+    private bool finishCalibration;	// 是否结束校正
 
 
     // Use this for initialization
@@ -89,7 +89,7 @@ public class CTCalibration : MonoBehaviour {
         countDownTime = 0;
         // Must start at zero so the two-second hold in CalibrationMiddle counts from the first
         // middle frame.
-        KeepInMiddleTime = 0;		// 在中间好滴持续时间置0
+        keepInMiddleTime = 0;		// 在中间好滴持续时间置0
         startCalibration = false;
         Reset();
 
@@ -108,7 +108,7 @@ public class CTCalibration : MonoBehaviour {
         value = 0.36f;
         // Index 8 is the default "get into position" text.
         ShowBottomText(8);
-        finsihCalibration = false;
+        finishCalibration = false;
 
         indicatorPerson.transform.localScale = new Vector3(1, 1, 1);        // 大侠圈圈的缩放系数置为1
         tkS.color = new Color(1f, 1f, 1f, 1f);      //大侠圈圈的透明度，静态设置为1
@@ -184,7 +184,7 @@ public class CTCalibration : MonoBehaviour {
         }
 
         // 如果已经完成校正则退出
-        if (finsihCalibration)
+        if (finishCalibration)
             return;
 
         // 当前检测到没有人的话就初始化状态值
@@ -214,7 +214,7 @@ public class CTCalibration : MonoBehaviour {
         // Tracker codes: 0 none, 1 left, 2 right, 3 both. Each branch returns early when the state
         // is unchanged, so the sound plays only on a change.
         switch (TAGlobal.trackerOverlapInfo) {
-            case 0:
+            case TAWarningInfo.OVERLAP_NONE:
                 if (calibrationOverlapState == CalibrationOverlapState.NONE) return;
                 calibrationOverlapState = CalibrationOverlapState.NONE;
                 // Only a clean overlap reading moves detection on to the warning phase. Other
@@ -224,21 +224,21 @@ public class CTCalibration : MonoBehaviour {
                 ShowWarningInfo(false, -1, false);
                 break;
 
-            case 3:
+            case TAWarningInfo.OVERLAP_BOTH:
                 if (calibrationOverlapState == CalibrationOverlapState.BOTH) return;
                 calibrationOverlapState = CalibrationOverlapState.BOTH;
 
                 ShowWarningInfo(true, 2, true);
                 break;
 
-            case 1:
+            case TAWarningInfo.OVERLAP_LEFT:
                 if (calibrationOverlapState == CalibrationOverlapState.LEFT) return;
                 calibrationOverlapState = CalibrationOverlapState.LEFT;
 
                 ShowWarningInfo(true, 0, true);
                 break;
 
-            case 2:
+            case TAWarningInfo.OVERLAP_RIGHT:
                 if (calibrationOverlapState == CalibrationOverlapState.RIGHT) return;
                 calibrationOverlapState = CalibrationOverlapState.RIGHT;
 
@@ -252,7 +252,7 @@ public class CTCalibration : MonoBehaviour {
         // Codes 8-12 map to quality, bright, dark, background and many people; text indices are
         // the code minus 5. Only 0 moves on to the area check.
         switch (TAGlobal.trackerWarningInfo) {
-            case 0:
+            case TAWarningInfo.WARNING_NONE:
                 if (calibrationWarningState == CalibrationWarningState.NONE) return;
                 calibrationWarningState = CalibrationWarningState.NONE;
                 calibrationDetectItem = CalibrationDetectItem.AREA;
@@ -260,35 +260,35 @@ public class CTCalibration : MonoBehaviour {
                 ShowWarningInfo(false, -1, false);
                 break;
 
-            case 12:
+            case TAWarningInfo.WARNING_MANY_PEOPLE:
                 if (calibrationWarningState == CalibrationWarningState.MANY_PEOPLE) return;
                 calibrationWarningState = CalibrationWarningState.MANY_PEOPLE;
 
                 ShowWarningInfo(true, 7, true);
                 break;
 
-            case 10:
+            case TAWarningInfo.WARNING_LIGHTING_DARK:
                 if (calibrationWarningState == CalibrationWarningState.DARK) return;
                 calibrationWarningState = CalibrationWarningState.DARK;
 
                 ShowWarningInfo(true, 5, true);
                 break;
 
-            case 9:
+            case TAWarningInfo.WARNING_LIGHTING_BRIGHT:
                 if (calibrationWarningState == CalibrationWarningState.BRIGHT) return;
                 calibrationWarningState = CalibrationWarningState.BRIGHT;
 
                 ShowWarningInfo(true, 4, true);
                 break;
 
-            case 8:
+            case TAWarningInfo.WARNING_BAD_IMAGE_QUALITY:
                 if (calibrationWarningState == CalibrationWarningState.BAD_QUALITY) return;
                 calibrationWarningState = CalibrationWarningState.BAD_QUALITY;
 
                 ShowWarningInfo(true, 3, true);
                 break;
 
-            case 11:
+            case TAWarningInfo.WARNING_BAD_BACKGROUND:
                 if (calibrationWarningState == CalibrationWarningState.BG_PROBLEM) return;
                 calibrationWarningState = CalibrationWarningState.BG_PROBLEM;
 
@@ -337,29 +337,29 @@ public class CTCalibration : MonoBehaviour {
     }
 
     // 显示警告文字（以及箭头的加载与否）
-    void ShowWarningInfo(bool showArrow, int textIndex, bool IncoSound) {
+    void ShowWarningInfo(bool showArrow, int textIndex, bool playIncorrectSound) {
         // The arrows are shown only while a correction is being asked for.
         leftArrow.renderer.enabled = showArrow;
         rightArrow.renderer.enabled = showArrow;
         ShowBottomText(textIndex);
 
-        if (IncoSound) {
+        if (playIncorrectSound) {
             PlaySoundsOneShot(soundIncorrect);
         }
     }
 
     void CalibrationMiddle() {
-        if (finsihCalibration)
+        if (finishCalibration)
             return;
 
         // The first middle frame only arms the timer; later frames add real time until 2 seconds,
         // then the finish tweens start.
         if (calibrationAreaState == CalibrationAreaState.IS_MIDDLE) {
-            if (KeepInMiddleTime < 2f) {
-                KeepInMiddleTime += CTTimeCount.deltaTime;
+            if (keepInMiddleTime < 2f) {
+                keepInMiddleTime += CTTimeCount.deltaTime;
             }
             else {
-                finsihCalibration = true;
+                finishCalibration = true;
                 PlaySoundsOneShot(soundCorrect);
                 // Fades the indicator alpha from 1 to 0 over 0.7 s through SetColor while it
                 // scales to 14x. Its onstart shows the completion text.
@@ -373,7 +373,7 @@ public class CTCalibration : MonoBehaviour {
         }
         else {
             // Leaving the middle and coming back restarts the two-second hold.
-            KeepInMiddleTime = 0.0f;
+            keepInMiddleTime = 0.0f;
             ShowWarningInfo(false, -1, false);
             calibrationAreaState = CalibrationAreaState.IS_MIDDLE;
         }
@@ -392,15 +392,15 @@ public class CTCalibration : MonoBehaviour {
         ShowBottomText(8);
     }
 
-    float KeepInMiddleTime; // 判断人处于中间位置的持续时间累计值
+    float keepInMiddleTime; // 判断人处于中间位置的持续时间累计值
 
     // 显示当前屏幕文本信息
     void ShowBottomText(int index) {
         string[] bottomTexts;
         if (TAGlobal.isChineseVersion == false)
-            bottomTexts = bottomSptitesText_En;
+            bottomTexts = bottomSpritesText_En;
         else {
-            bottomTexts = bottomSptitesText_Cn;
+            bottomTexts = bottomSpritesText_Cn;
         }
 
         // A negative index hides the text. Indices above 13 would go out of range.

@@ -14,7 +14,7 @@ public class CTMirror : MonoBehaviour {
     public Texture2D[] buttonHover;
     public Texture2D[] buttonPress;
 
-    private int LanguageIndex;
+    private int languageIndex;
 
     private bool isMouseOnBtn;
     private bool showBtnPress;
@@ -28,11 +28,11 @@ public class CTMirror : MonoBehaviour {
         if (TAGlobal.isChineseVersion) {
             // Index 0 is Chinese and 1 is English; every button texture array must follow that
             // order.
-            LanguageIndex = 0;
+            languageIndex = 0;
             bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName("calibration_mirror_cn");
         }
         else {
-            LanguageIndex = 1;
+            languageIndex = 1;
             bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName("calibration_mirror_en");
         }
     }
@@ -70,19 +70,19 @@ public class CTMirror : MonoBehaviour {
 
         // Hit box and drawn size both use the default texture's size, so the hover and press
         // textures are stretched to it.
-        if (mouseX > buttonPos.x && mouseX < buttonPos.x + buttonDefault[LanguageIndex].width
-            && mouseY > buttonPos.y && mouseY < buttonPos.y + buttonDefault[LanguageIndex].height) {
+        if (mouseX > buttonPos.x && mouseX < buttonPos.x + buttonDefault[languageIndex].width
+            && mouseY > buttonPos.y && mouseY < buttonPos.y + buttonDefault[languageIndex].height) {
             isMouseOnBtn = true;
             if (showBtnPress) {
-                GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[LanguageIndex].width, buttonDefault[LanguageIndex].height), buttonPress[LanguageIndex]);
+                GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[languageIndex].width, buttonDefault[languageIndex].height), buttonPress[languageIndex]);
             }
             else {
-                GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[LanguageIndex].width, buttonDefault[LanguageIndex].height), buttonHover[LanguageIndex]);
+                GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[languageIndex].width, buttonDefault[languageIndex].height), buttonHover[languageIndex]);
             }
         }
         else {
             isMouseOnBtn = false;
-            GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[LanguageIndex].width, buttonDefault[LanguageIndex].height), buttonDefault[LanguageIndex]);
+            GUI.DrawTexture(new Rect(buttonPos.x, buttonPos.y, buttonDefault[languageIndex].width, buttonDefault[languageIndex].height), buttonDefault[languageIndex]);
         }
     }
 }

@@ -9,7 +9,7 @@ public class CTTutorial : MonoBehaviour {
     public CTCalibration CalibrationS;			// 调用校正状态状态机
     public Transform statesParent;
     public GameObject[] tutorialStatePrefs;
-    private GameObject[] tutorialSates;
+    private GameObject[] tutorialStates;
     public AudioClip circlrMove;
     [HideInInspector]
     public int curStateId;
@@ -46,13 +46,13 @@ public class CTTutorial : MonoBehaviour {
     }
 
     void CreateStates() {
-        tutorialSates = new GameObject[tutorialStatePrefs.Length];
+        tutorialStates = new GameObject[tutorialStatePrefs.Length];
         for (int i = 0; i < tutorialStatePrefs.Length; i++) {
             GameObject tutorialState = Instantiate(tutorialStatePrefs[i]) as GameObject;
             tutorialState.transform.parent = statesParent.transform;
             tutorialState.name = tutorialStatePrefs[i].name;
-            tutorialSates[i] = tutorialState;
-            tutorialSates[i].SetActiveRecursively(false);
+            tutorialStates[i] = tutorialState;
+            tutorialStates[i].SetActiveRecursively(false);
         }
         ChangeToNextState();
     }
@@ -83,11 +83,11 @@ public class CTTutorial : MonoBehaviour {
 
     public void ChangeToNextState() {
         if (curStateId >= 0)
-            tutorialSates[curStateId].SetActiveRecursively(false);
+            tutorialStates[curStateId].SetActiveRecursively(false);
         curStateId++;
         // Stepping past the last state enters the game.
-        if (curStateId < tutorialSates.Length) {
-            tutorialSates[curStateId].SetActiveRecursively(true);
+        if (curStateId < tutorialStates.Length) {
+            tutorialStates[curStateId].SetActiveRecursively(true);
         }
         else {
             EnterGame();

@@ -15,7 +15,7 @@ public class CTTutorialStateConfirm : CTTutorialState {
 	public tk2dSprite[] tk2dS;
 	
 	float countDownTime;
-	bool WaitTochange;
+	bool waitToChange;
 	float waitTime;
 
 	bool movedToFirstTarget;
@@ -26,16 +26,16 @@ public class CTTutorialStateConfirm : CTTutorialState {
 
 		movedToFirstTarget = false;
 		waitTime = 1.0f;
-		WaitTochange = false;
+		waitToChange = false;
 
-		string SpriteN;
+		string spriteName;
 
 		if (!TAGlobal.isChineseVersion)
-			SpriteN = "tutorial_side_en";
+			spriteName = "tutorial_side_en";
 		else
-			SpriteN = "tutorial_side_cn";
+			spriteName = "tutorial_side_cn";
 
-		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(SpriteN);
+		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(spriteName);
 	}	
 
 	protected override void Update ()
@@ -114,9 +114,9 @@ public class CTTutorialStateConfirm : CTTutorialState {
 			return;
 		}
 		
-		Vector2 vec1 = (Vector2)vHandR;
-		Vector2 vec2 = (Vector2)handTarget1.position;
-		Vector2 vec3 = (Vector2)handTarget2.position;
+		Vector2 vec1 = vHandR;
+		Vector2 vec2 = handTarget1.position;
+		Vector2 vec3 = handTarget2.position;
 
 
 		// The renderer check makes each target count only once. tk2dS needs at least three
@@ -138,9 +138,9 @@ public class CTTutorialStateConfirm : CTTutorialState {
 			}
 			else
 			{
-				if(!WaitTochange)
+				if(!waitToChange)
 				{
-					WaitTochange = true;
+					waitToChange = true;
 				}
 			}
 		}
@@ -161,9 +161,9 @@ public class CTTutorialStateConfirm : CTTutorialState {
 			}
 			else
 			{
-				if(!WaitTochange)
+				if(!waitToChange)
 				{
-					WaitTochange = true;
+					waitToChange = true;
 				}
 			}
 		}
@@ -171,7 +171,7 @@ public class CTTutorialStateConfirm : CTTutorialState {
 
 	void WaitToChangeToNextState()
 	{
-		if(!WaitTochange)
+		if(!waitToChange)
 			return;
 
 		waitTime -= Time.deltaTime;

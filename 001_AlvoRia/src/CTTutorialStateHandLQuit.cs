@@ -16,13 +16,13 @@ public class CTTutorialStateHandLQuit : CTTutorialState {
 	{
 		base.Start();
 		countDownTime = 0.0f;
-		string SpriteN;
+		string spriteName;
 		if (!TAGlobal.isChineseVersion)
-			SpriteN = "tutorial_quit_en";
+			spriteName = "tutorial_quit_en";
 		else
-			SpriteN = "tutorial_quit_cn";
+			spriteName = "tutorial_quit_cn";
 		
-		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(SpriteN);
+		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(spriteName);
 	}	
 	
 	protected override void Update ()
@@ -75,8 +75,8 @@ public class CTTutorialStateHandLQuit : CTTutorialState {
 			return;
 		}
 		
-		Vector2 vec1 = (Vector2)vHandL;
-		Vector2 vec2 = (Vector2)handTarget.position;
+		Vector2 vec1 = vHandL;
+		Vector2 vec2 = handTarget.position;
 		
 		// Hiding the renderer keeps this hit from firing twice.
 		if(Vector2.Distance(vec1,vec2) < 0.05f && handTarget.renderer.enabled)

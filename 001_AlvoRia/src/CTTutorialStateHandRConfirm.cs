@@ -16,13 +16,13 @@ public class CTTutorialStateHandRConfirm : CTTutorialState {
 	{
 		base.Start();
 		countDownTime = 0.0f;
-		string SpriteN;
+		string spriteName;
 		if (!TAGlobal.isChineseVersion)
-			SpriteN = "tutorial_text_confirm_en";
+			spriteName = "tutorial_text_confirm_en";
 		else
-			SpriteN = "tutorial_text_confirm_cn";
+			spriteName = "tutorial_text_confirm_cn";
 		
-		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(SpriteN);
+		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(spriteName);
 	}	
 	
 	protected override void Update ()
@@ -71,8 +71,8 @@ public class CTTutorialStateHandRConfirm : CTTutorialState {
 			return;
 		}
 		
-		Vector2 vec1 = (Vector2)vHandR;
-		Vector2 vec2 = (Vector2)handTarget.position;
+		Vector2 vec1 = vHandR;
+		Vector2 vec2 = handTarget.position;
 		
 		if(Vector2.Distance(vec1,vec2) < 0.05f && handTarget.renderer.enabled)
 		{

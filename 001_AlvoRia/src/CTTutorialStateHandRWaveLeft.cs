@@ -13,22 +13,22 @@ public class CTTutorialStateHandRWaveLeft : CTTutorialState {
 	float waitTime;
 	
 	float countDownTime;
-	bool WaitTochange;
+	bool waitToChange;
 
 	protected override void Start()
 	{
 		base.Start();
 		countDownTime = 0.0f;
 		waitTime = 1.0f;
-		WaitTochange = false;
+		waitToChange = false;
 
-		string SpriteN;
+		string spriteName;
 		if (!TAGlobal.isChineseVersion)
-			SpriteN = "tutorial_left_hand_en";
+			spriteName = "tutorial_left_hand_en";
 		else
-			SpriteN = "tutorial_left_hand_cn";
+			spriteName = "tutorial_left_hand_cn";
 		
-		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(SpriteN);
+		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(spriteName);
 	}	
 	
 	protected override void Update ()
@@ -81,13 +81,13 @@ public class CTTutorialStateHandRWaveLeft : CTTutorialState {
 			return;
 		}
 		
-		Vector2 vec1 = (Vector2)vHandR;
-		Vector2 vec2 = (Vector2)handTarget.position;
+		Vector2 vec1 = vHandR;
+		Vector2 vec2 = handTarget.position;
 		
-		// WaitTochange makes the hit fire only once. tk2dS needs at least three entries.
-		if(Vector2.Distance(vec1,vec2) < 0.05f && !WaitTochange)
+		// waitToChange makes the hit fire only once. tk2dS needs at least three entries.
+		if(Vector2.Distance(vec1,vec2) < 0.05f && !waitToChange)
 		{
-			WaitTochange = true;
+			waitToChange = true;
 
 			tutorialS.PlaySoundsOneShot(tutorialS.circlrMove);
 
@@ -100,7 +100,7 @@ public class CTTutorialStateHandRWaveLeft : CTTutorialState {
 
 	void WaitToChangeToNextState()
 	{
-		if(!WaitTochange)
+		if(!waitToChange)
 			return;
 
 

@@ -13,21 +13,21 @@ public class CTTutorialStateHandlWaveRight : CTTutorialState {
 	float waitTime;
 	
 	float countDownTime;
-	bool WaitTochange;
+	bool waitToChange;
 
 	protected override void Start()
 	{
 		base.Start();
 		countDownTime = 0.0f;
 		waitTime = 1.0f;
-		WaitTochange = false;
-		string SpriteN;
+		waitToChange = false;
+		string spriteName;
 		if (!TAGlobal.isChineseVersion)
-			SpriteN = "tutorial_right_hand_en";
+			spriteName = "tutorial_right_hand_en";
 		else
-			SpriteN = "tutorial_right_hand_cn";
+			spriteName = "tutorial_right_hand_cn";
 		
-		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(SpriteN);
+		bottomTextSprite.spriteId = bottomTextSprite.GetSpriteIdByName(spriteName);
 	}	
 	
 	protected override void Update ()
@@ -80,13 +80,13 @@ public class CTTutorialStateHandlWaveRight : CTTutorialState {
 			return;
 		}
 		
-		Vector2 vec1 = (Vector2)vHandL;
-		Vector2 vec2 = (Vector2)handTarget.position;
+		Vector2 vec1 = vHandL;
+		Vector2 vec2 = handTarget.position;
 		
-		// WaitTochange makes the hit fire only once. tk2dS needs at least three entries.
-		if(Vector2.Distance(vec1,vec2) < 0.05f && !WaitTochange)
+		// waitToChange makes the hit fire only once. tk2dS needs at least three entries.
+		if(Vector2.Distance(vec1,vec2) < 0.05f && !waitToChange)
 		{
-			WaitTochange = true;
+			waitToChange = true;
 
 			tutorialS.PlaySoundsOneShot(tutorialS.circlrMove);
 
@@ -99,7 +99,7 @@ public class CTTutorialStateHandlWaveRight : CTTutorialState {
 
 	void WaitToChangeToNextState()
 	{
-		if(!WaitTochange)
+		if(!waitToChange)
 			return;
 		
 		
