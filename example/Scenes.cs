@@ -431,7 +431,7 @@ public static class Scenes
 		ui.distanceStartLocalPos = new Vector3(-3, -4, 0);
 		ui.distanceEndLocalPos = new Vector3(3, -4, 0);
 		ui.mushroomIcon = Make("mushroomIcon", ui.transform, 6, 4).transform;
-		ui.klockIcon = Make("klockIcon", ui.transform, -1, 4).transform;
+		ui.clockIcon = Make("clockIcon", ui.transform, -1, 4).transform;
 		ui.timeUpBoard = Board<TimeUpBoard>("timeUpBoard").gameObject;
 		CountDownBoard countDown = Board<CountDownBoard>("countDownBoard");
 		countDown.numTimetext = Text("count", countDown.transform, 0, 0);

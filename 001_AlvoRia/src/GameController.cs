@@ -96,8 +96,7 @@ public class GameController : MonoBehaviour {
 		if(ct == null){
 			ct = Instantiate(calibrationPref) as GameObject;
 			CTCalibration ctcb = ct.GetComponent<CTCalibration>();
-			CTCalibration.Delegate del = ResumeGame;
-			ctcb.SetCallBackFunc(del);
+			ctcb.SetCallBackFunc(ResumeGame);
 		}
 	}
 	

@@ -74,7 +74,7 @@ public class PRCamera : MonoBehaviour {
 	}
 	
 	void SetMushroomFlyDirLocalPos(){
-		Vector2 pos = uiMg.GetMushRoomScreenPos();
+		Vector2 pos = uiMg.GetMushroomScreenPos();
 		// 0.5 and 0.3 are distances in front of the camera. The targets are kept in camera-local
 		// space so they move with the camera.
 		var worldPos = camera.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.5f));
@@ -82,7 +82,7 @@ public class PRCamera : MonoBehaviour {
 	}
 	
 	void SetTimeSignFlyDirLocalPos(){
-		Vector2 pos = uiMg.GetKlockScreenPos();
+		Vector2 pos = uiMg.GetClockScreenPos();
 		var worldPos = camera.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.3f));
 		timeSignFlyLocalPos = transform.InverseTransformPoint(worldPos);
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AlvoRia;
 
 public class PRKeyvalue : MonoBehaviour {
 
@@ -90,8 +91,8 @@ public class PRKeyvalue : MonoBehaviour {
 				canJump = true;
 			}
 			
-			leftHandUp = gestureInputS.gestureId == 31;
-			rightHandUp = gestureInputS.gestureId == 33;
+			leftHandUp = gestureInputS.gestureId == GestureType.GES_LEFT_HAND_UP;
+			rightHandUp = gestureInputS.gestureId == GestureType.GES_RIGHT_HAND_UP;
 			break;
 
 		}

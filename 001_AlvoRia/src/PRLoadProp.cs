@@ -27,13 +27,13 @@ public class PRLoadProp : MonoBehaviour {
 		
 		XmlNodeList mushroomKinds = xmldoc.GetElementsByTagName("mushroomKind");
 		
-		int MushRoomNum = mushroomKinds.Count;
-		mushroomCountKind = new int[MushRoomNum];
-		groupProbability = new int[MushRoomNum];
+		int mushroomKindCount = mushroomKinds.Count;
+		mushroomCountKind = new int[mushroomKindCount];
+		groupProbability = new int[mushroomKindCount];
 		
-		propInfoList = new ArrayList[MushRoomNum];
+		propInfoList = new ArrayList[mushroomKindCount];
 		// One group list per mushroomKind, in the same order as groupProbability.
-		for(int i = 0; i < MushRoomNum; i++){
+		for(int i = 0; i < mushroomKindCount; i++){
 			propInfoList[i] = new ArrayList();
 		}
 		

@@ -19,7 +19,7 @@ public class PRLoading : MonoBehaviour {
     private Texture[] eyeSightTexture;
 
     public float gapTime;
-    private float circelBasePosX;
+    private float circleBasePosX;
 
     private Vector3 baseScale;
 
@@ -53,7 +53,7 @@ public class PRLoading : MonoBehaviour {
 
         // The dots start further right for the English label, which is drawn further left and is
         // presumably wider.
-        circelBasePosX = (isChineseVersion) ? 490 : 550;
+        circleBasePosX = (isChineseVersion) ? 490 : 550;
 
         if (showEyeSightTutorial) {
             eyeSightTexture = new Texture[3];
@@ -127,16 +127,16 @@ public class PRLoading : MonoBehaviour {
 		}
         switch (loadingCircleIndex) {
             case 0:
-                GUI.DrawTexture(new Rect(circelBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
                 break;
             case 1:
-                GUI.DrawTexture(new Rect(circelBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
-                GUI.DrawTexture(new Rect(circelBasePosX + 30, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX + 30, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
                 break;
             case 2:
-                GUI.DrawTexture(new Rect(circelBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
-                GUI.DrawTexture(new Rect(circelBasePosX + 30, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
-                GUI.DrawTexture(new Rect(circelBasePosX + 60, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX + 30, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
+                GUI.DrawTexture(new Rect(circleBasePosX + 60, 441, loadingCircle.width, loadingCircle.height), loadingCircle);
                 break;
         }
     }

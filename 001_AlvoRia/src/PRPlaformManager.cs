@@ -177,8 +177,8 @@ public class PRPlaformManager : MonoBehaviour
         {
             // Mountains are added only to new segments on the first level; later levels keep bare
             // segments.
-            bool tbool = GameController.levelIndex == 0 ? true : false;
-            lastRoadTrans = CreateRoadInstance(roadIndex, road[roadIndex], lastRoadTrans.position + new Vector3(0, 0, singleRoadLength[GameController.levelIndex]), tbool);
+            bool createMountains = GameController.levelIndex == 0;
+            lastRoadTrans = CreateRoadInstance(roadIndex, road[roadIndex], lastRoadTrans.position + new Vector3(0, 0, singleRoadLength[GameController.levelIndex]), createMountains);
             roadIndex++;
             if (roadIndex >= road.Length)
             {
@@ -352,16 +352,16 @@ public class PRPlaformManager : MonoBehaviour
                 // because 60 <= 65 < 75.
                 int rate = UnityEngine.Random.Range(0, 100);
                 float sum = 0;
-                int descript = 0;
+                int groupIndex = 0;
                 for (int i = 0; i < PropGroupProbability.Length; i++)
                 {
                     if (rate >= sum && rate < sum + PropGroupProbability[i])
                     {
-                        descript = i;
+                        groupIndex = i;
                     }
                     sum += PropGroupProbability[i];
                 }
-                propGroup = (PropGroup)propLoaderS.propInfoList[descript][UnityEngine.Random.Range(0, propLoaderS.propInfoList[descript].Count)];
+                propGroup = (PropGroup)propLoaderS.propInfoList[groupIndex][UnityEngine.Random.Range(0, propLoaderS.propInfoList[groupIndex].Count)];
                 float newPosZ = lastPropGroupPosZ;
                 int propGroupContentCount = propGroup.contentList.Count;
                 int posIndex=0;

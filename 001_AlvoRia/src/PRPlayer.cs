@@ -72,13 +72,13 @@ public class PRPlayer : MonoBehaviour
     /// Starts at 1; hits and the end of the tutorial drop it to one frame's delta, and NormalMotion
     /// climbs it back to 1 once sideways push has died out.
     /// </summary>
-    private float lrPoxLerpC = 1f;
+    private float lrPosLerpC = 1f;
     private float maxSpeed;
     private bool isJumping;
     private bool isPlayDeadAnim;
 
     private int tutorialStateIndex = 0;
-    private Vector3[] AutoPosVects = new Vector3[2];
+    private Vector3[] autoPosVects = new Vector3[2];
 
     private float startPosZ;
     private float posX;
@@ -88,8 +88,8 @@ public class PRPlayer : MonoBehaviour
     private float jumpSpeed;
     private float upSpeed;
     private float lrOffsetSpeed;
-    private float inVincTime;
-	private float runSoudGap;
+    private float invincTime;
+	private float runSoundGap;
 	/// <summary>
 	/// Jumps left before landing; 2 gives the double jump, refilled on ground contact or on
 	/// respawn.
@@ -139,7 +139,7 @@ public class PRPlayer : MonoBehaviour
 
     public void SetAutoPos(Vector3[] pos)
     {
-        AutoPosVects = pos;
+        autoPosVects = pos;
         // Turns toward the first tutorial waypoint straight away.
         NextAutoMotionState(true);
 
@@ -206,7 +206,7 @@ public class PRPlayer : MonoBehaviour
         rigidbody.isKinematic = false;
         GetComponent<BoxCollider>().enabled = true;
 
-        inVincTime = Time.time;
+        invincTime = Time.time;
         // Starts still and accelerates back to minSpeed at half of lostSpeed per second, so about
         // 2 seconds.
         curSpeed = 0f;
@@ -393,15 +393,15 @@ public class PRPlayer : MonoBehaviour
 	private void PlayRunSound()
 	{
 		// Footstep sound at most every 0.25 seconds while on the ground.
-		if (isOnGround && runSoudGap <= 0f)
+		if (isOnGround && runSoundGap <= 0f)
 		{
-            runSoudGap = 0.25f;
+            runSoundGap = 0.25f;
             soundMg.PlayEffectOneShot(audioSound1, soundMg.run);
 		}
 
-		if (runSoudGap > 0f)
+		if (runSoundGap > 0f)
 		{
-			runSoudGap -= Time.smoothDeltaTime;
+			runSoundGap -= Time.smoothDeltaTime;
 
 		}
 	}
@@ -421,7 +421,7 @@ public class PRPlayer : MonoBehaviour
     {
         if (changeDir)
         {
-            transform.LookAt(new Vector3(AutoPosVects[tutorialStateIndex].x, transform.position.y, AutoPosVects[tutorialStateIndex].z));
+            transform.LookAt(new Vector3(autoPosVects[tutorialStateIndex].x, transform.position.y, autoPosVects[tutorialStateIndex].z));
         }
         tutorialStateIndex++;
 
@@ -438,7 +438,7 @@ public class PRPlayer : MonoBehaviour
             gameMg.StartGame(false);
 
             mainCamS.ChangeToNormal();
-            lrPoxLerpC = Time.smoothDeltaTime;
+            lrPosLerpC = Time.smoothDeltaTime;
 		}
     }
 
@@ -453,7 +453,7 @@ public class PRPlayer : MonoBehaviour
 
         // Invincibility lasts 4 seconds, then physics colliders go back off and the controller
         // takes over.
-        if (Time.time - inVincTime > 4f)
+        if (Time.time - invincTime > 4f)
         {
             rigidbody.isKinematic = true;
             GetComponent<BoxCollider>().enabled = false;
@@ -466,13 +466,13 @@ public class PRPlayer : MonoBehaviour
         // Input posX is scaled as a percentage of the right clamp and kept within the level's
         // clamps; for example input 50 with right clamp 2 aims at x 1. The lerp factor 12.5 times
         // delta eases toward it.
-        posX = Mathf.Lerp(posX, Mathf.Clamp((float)rightPosClamp[GameController.levelIndex] * 0.01f * PRKeyvalue.posX, leftPosClamp[GameController.levelIndex], rightPosClamp[GameController.levelIndex]), 12.5f * Time.smoothDeltaTime);
+        posX = Mathf.Lerp(posX, Mathf.Clamp(rightPosClamp[GameController.levelIndex] * 0.01f * PRKeyvalue.posX, leftPosClamp[GameController.levelIndex], rightPosClamp[GameController.levelIndex]), 12.5f * Time.smoothDeltaTime);
         dirTrans.position = new Vector3(posX, transform.position.y, transform.position.z + 1f);
         transform.LookAt(dirTrans);
         transform.Translate((transform.forward * curSpeed + Vector3.up * jumpSpeed) * Time.smoothDeltaTime, Space.World);
 
         // Here the ground is only the respawn height, not the track surface.
-        isOnGround = transform.position.y > invincPosY ? false : true;
+        isOnGround = transform.position.y <= invincPosY;
 
         if (curSpeed < minSpeed)
         {
@@ -542,7 +542,7 @@ public class PRPlayer : MonoBehaviour
 			return;
 		}
 
-		posX = Mathf.Lerp(posX, Mathf.Clamp((float)rightPosClamp[GameController.levelIndex] * 0.01f * PRKeyvalue.posX, leftPosClamp[GameController.levelIndex], rightPosClamp[GameController.levelIndex]), 12.5f * Time.smoothDeltaTime);
+		posX = Mathf.Lerp(posX, Mathf.Clamp(rightPosClamp[GameController.levelIndex] * 0.01f * PRKeyvalue.posX, leftPosClamp[GameController.levelIndex], rightPosClamp[GameController.levelIndex]), 12.5f * Time.smoothDeltaTime);
 		dirTrans.position = new Vector3(posX, transform.position.y, transform.position.z + 1f);
 
         transform.LookAt(dirTrans);
@@ -588,29 +588,29 @@ public class PRPlayer : MonoBehaviour
 
 		// Holds the size of the sideways push; it fades at 10 per second and stops at the clamp
 		// edges, and its direction is then put back.
-		float sign = Mathf.Abs(lrOffsetSpeed);
-		if (sign > 0)
+		float offsetSize = Mathf.Abs(lrOffsetSpeed);
+		if (offsetSize > 0)
 		{
-			sign -= 10f * Time.smoothDeltaTime;
+			offsetSize -= 10f * Time.smoothDeltaTime;
 
 			if (transform.position.x <= leftPosClamp[GameController.levelIndex] || transform.position.x > rightPosClamp[GameController.levelIndex])
 			{
-				sign = 0f;
+				offsetSize = 0f;
 			}
 
-			if (sign < 0)
+			if (offsetSize < 0)
 			{
-				sign = 0f;
+				offsetSize = 0f;
 			}
 
-			lrOffsetSpeed = Mathf.Sign(lrOffsetSpeed) * sign;
+			lrOffsetSpeed = Mathf.Sign(lrOffsetSpeed) * offsetSize;
 		}
 		else
 		{
-			if (lrPoxLerpC < 1f)
+			if (lrPosLerpC < 1f)
 			{
-				lrPoxLerpC += Time.smoothDeltaTime;
-				lrPoxLerpC = lrPoxLerpC > 1f ? 1f : lrPoxLerpC;
+				lrPosLerpC += Time.smoothDeltaTime;
+				lrPosLerpC = lrPosLerpC > 1f ? 1f : lrPosLerpC;
 			}
 		}
 
@@ -684,7 +684,7 @@ public class PRPlayer : MonoBehaviour
 						// Turned off at once so one obstacle is hit only once.
 						propS.DisableHit();
 
-						lrPoxLerpC = Time.smoothDeltaTime;
+						lrPosLerpC = Time.smoothDeltaTime;
 						switch (propS.propKind)
 						{
 							case PRProp.PropKind.wood:
@@ -771,7 +771,6 @@ public class PRPlayer : MonoBehaviour
                                 soundMg.PlayEffectOneShot(soundMg.audio, soundMg.hitWood);
                                 soundMg.PlayEffectOneShot(soundMg.audio, soundMg.hitVoice[Random.Range(0, soundMg.hitVoice.Length)]);
 
-								Vector3 stumpLPos = transform.InverseTransformPoint(hit.transform.position);
 								// Stumps also throw the player upward; upSpeed then fades at 5 per
 								// second.
 								upSpeed = 2f;
@@ -845,7 +844,7 @@ public class PRPlayer : MonoBehaviour
 
     public static int mushroomCount = 0;
 	public static int bambooCount = 0;
-    public void HandMushRoom(GameObject mushroom)
+    public void HandMushroom(GameObject mushroom)
     {
         mushroom.transform.parent = mainCamS.transform;
         // The mushroom flies to the camera and its completion callback adds the count, so the
@@ -906,13 +905,13 @@ public class PRPlayer : MonoBehaviour
     /// Sets wrap mode, speed and start time before playing, and records the name that Update and
     /// NormalMotion check.
     /// </summary>
-    public void PlayAnim(string name, float speed, float time, WrapMode wrapMode, bool CrossFade)
+    public void PlayAnim(string name, float speed, float time, WrapMode wrapMode, bool crossFade)
     {
         animation[name].wrapMode = wrapMode;
         animation[name].speed = speed;
         animation[name].normalizedTime = time;
 
-        if (CrossFade)
+        if (crossFade)
         {
             animation.CrossFade(name);
         }

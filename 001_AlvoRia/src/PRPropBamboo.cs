@@ -42,7 +42,7 @@ public class PRPropBamboo : PRProp
 
 		if (other.tag == "Player")
 		{
-			playerS = (PRPlayer)other.GetComponent<PRPlayer>();
+			playerS = other.GetComponent<PRPlayer>();
 
             playerS.HandBamboo(gameObject);
             // Destroy takes effect at frame end, so DisableHit and the count still run on this

@@ -41,7 +41,7 @@ public class PRPropMushroom : PRProp {
 			waitToDestroy = false;
 			
 			playerS = other.GetComponent<PRPlayer>();
-			playerS.HandMushRoom(gameObject);
+			playerS.HandMushroom(gameObject);
 			this.DisableHit ();
 			Destroy(shadow);
 		}

@@ -40,10 +40,10 @@ public class PRSoundManager : MonoBehaviour {
 		return hitVoice[i];
 	}
 	
-	public void PlayMusic(AudioSource audioSource,AudioClip clip,bool Loop)
+	public void PlayMusic(AudioSource audioSource,AudioClip clip,bool loop)
     {
         audioSource.clip=clip;
-        audioSource.loop = Loop;
+        audioSource.loop = loop;
         audioSource.Play();
     }
 	
@@ -75,10 +75,10 @@ public class PRSoundManager : MonoBehaviour {
         }
     }
 
-    public void PlayEffect(AudioSource audioSource, AudioClip clip, bool Loop)
+    public void PlayEffect(AudioSource audioSource, AudioClip clip, bool loop)
     {
         audioSource.clip = clip;
-        audioSource.loop = Loop;
+        audioSource.loop = loop;
         audioSource.Play();
     }
 

@@ -67,11 +67,11 @@ public class PRTip : MonoBehaviour {
 		{
 			autoDestory = false;
 			iTween.Stop(gameObject);
-			iTween.ScaleTo(gameObject, iTween.Hash("x", 0, "y", 0, "z", 0, "time", 0.5f, "oncomplete", "DestoryTip"));
+			iTween.ScaleTo(gameObject, iTween.Hash("x", 0, "y", 0, "z", 0, "time", 0.5f, "oncomplete", "DestroyTip"));
 		}
 	}
 	
-	void DestoryTip()
+	void DestroyTip()
 	{
 		GameObject.Destroy(gameObject);
 	}

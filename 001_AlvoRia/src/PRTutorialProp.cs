@@ -27,7 +27,7 @@ public class PRTutorialProp : PRProp {
 			{
 			case PropKind.mushroom:
 				other.GetComponent<PRPlayer>().NextAutoMotionState(true);
-				playerS.HandMushRoom(gameObject);
+				playerS.HandMushroom(gameObject);
 				this.DisableHit ();
 				break;
 			case PropKind.bamboo:

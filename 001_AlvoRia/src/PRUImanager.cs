@@ -20,7 +20,7 @@ public class PRUImanager : MonoBehaviour {
 	// The HUD icons that collected items fly to, seen through the UI camera.
 	public Camera uiCamera;
 	public Transform mushroomIcon;
-	public Transform klockIcon;
+	public Transform clockIcon;
 
 	public GameObject timeUpBoard;
 	public GameObject countDownBoard;
@@ -142,11 +142,11 @@ public class PRUImanager : MonoBehaviour {
 		go.transform.localScale = board.transform.localScale;
 	}
 
-	public Vector2 GetMushRoomScreenPos(){
+	public Vector2 GetMushroomScreenPos(){
 		return uiCamera.WorldToScreenPoint(mushroomIcon.position);
 	}
 
-	public Vector2 GetKlockScreenPos(){
-		return uiCamera.WorldToScreenPoint(klockIcon.position);
+	public Vector2 GetClockScreenPos(){
+		return uiCamera.WorldToScreenPoint(clockIcon.position);
 	}
 }
