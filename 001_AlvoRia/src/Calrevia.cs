@@ -8,7 +8,7 @@ public class Calrevia : MonoBehaviour
 {
     private static Calrevia _instance;
     private static AlvoRia.BodyDataManager _bodyDataManager;
-    private static AlvoRia.GestureManager _gestureMananger;
+    private static AlvoRia.GestureManager _gestureManager;
     public static bool loseTracker;
     private float trackingTimeCount;
     public static bool positionTooClose;
@@ -22,8 +22,8 @@ public class Calrevia : MonoBehaviour
     {
         // The ratio is the game resolution over the camera resolution; a 320 input with 640 game
         // width gives 2.
-        TAGlobal.g_CameraRatio_X = TAGlobal.g_CameraResolutionWidth * 1f / width * 1f;
-        TAGlobal.g_CameraRatio_Y = TAGlobal.g_CameraResolutionHeight * 1f / height * 1f;
+        TAGlobal.g_CameraRatio_X = TAGlobal.g_CameraResolutionWidth * 1f / width;
+        TAGlobal.g_CameraRatio_Y = TAGlobal.g_CameraResolutionHeight * 1f / height;
     }
 
     public void restartGameAfterPay(string data)
@@ -50,7 +50,7 @@ public class Calrevia : MonoBehaviour
         {
             _instance = this;
             _bodyDataManager = AlvoRia.BodyDataManager.GetInstance();
-            _gestureMananger = AlvoRia.GestureManager.GetInstance();
+            _gestureManager = AlvoRia.GestureManager.GetInstance();
         }
     }
 
@@ -60,9 +60,9 @@ public class Calrevia : MonoBehaviour
         {
             _bodyDataManager.NotifyDetectors();
         }
-        if (_gestureMananger != null)
+        if (_gestureManager != null)
         {
-            _gestureMananger.NotifyResponders();
+            _gestureManager.NotifyResponders();
         }
         // Every setBodyData resets the timer. With no data for 2 s the tracker is flagged as lost,
         // and after 4 s isTracking goes false, except in the editor.
@@ -131,9 +131,9 @@ public class Calrevia : MonoBehaviour
 
     public void setGestureId(int gestureId)
     {
-        if (_gestureMananger != null)
+        if (_gestureManager != null)
         {
-            _gestureMananger.ReceiveLGesture(gestureId);
+            _gestureManager.ReceiveLGesture(gestureId);
         }
     }
 
@@ -142,7 +142,7 @@ public class Calrevia : MonoBehaviour
         TAAndroidService service = GetComponent<TAAndroidService>();
         if (service != null)
         {
-            GetComponent<TAAndroidService>().stopJavaService();
+            service.stopJavaService();
         }
     }
 

@@ -10,10 +10,10 @@ public class SetCamera : MonoBehaviour {
 		// their own aspect.
 		if(cam.Length == 0)
 		{
-			Camera[] tmpCames = Camera.allCameras;
-			for(int i =0;i< tmpCames.Length;i++)
+			Camera[] cameras = Camera.allCameras;
+			for(int i =0;i< cameras.Length;i++)
 			{
-				tmpCames[i].aspect = (16f/9f);
+				cameras[i].aspect = (16f/9f);
 			}
 		}
 		else

@@ -17,9 +17,7 @@ public class TAAndroidInterface{
 		}
 		
 		// Returns one byte per silhouette pixel; TAAndroidService reads the result as a mask.
-		byte[] result = androidJavaObject.Call<byte[]>("getIndicatorData");
-
-		return result;
+		return androidJavaObject.Call<byte[]>("getIndicatorData");
 	}
 	
 	
@@ -29,8 +27,7 @@ public class TAAndroidInterface{
 			androidJavaObject = ajc.GetStatic<AndroidJavaObject>("currentActivity");
 		}
 		
-		int result = androidJavaObject.Call<int>(functionName);
-		return result;
+		return androidJavaObject.Call<int>(functionName);
 	}
 	
 	// ZonePage
@@ -43,8 +40,8 @@ public class TAAndroidInterface{
 		// The Java side returns a byte, and any value other than 0 means true; the result is also
 		// stored in TAGlobal.
 		byte isLaunchFromZone = androidJavaObject.Call<byte>("getIsLaunchFromZone");
-		TAGlobal.isLaunchFromZone = isLaunchFromZone == 0 ? false : true;
-		return isLaunchFromZone == 0 ? false : true;
+		TAGlobal.isLaunchFromZone = isLaunchFromZone != 0;
+		return isLaunchFromZone != 0;
 	}
 	
 	public static void callAndroid(string functionName){
@@ -63,8 +60,6 @@ public class TAAndroidInterface{
 		}
 		
 		androidJavaObject.Call (functionName, param);
-		
-		return;
 	}
 
 	public static bool callAndroidBool(string functionName){
@@ -73,8 +68,7 @@ public class TAAndroidInterface{
 			androidJavaObject = ajc.GetStatic<AndroidJavaObject>("currentActivity");
 		}
 
-		bool result = androidJavaObject.Call<bool>(functionName);
-		return result;
+		return androidJavaObject.Call<bool>(functionName);
 
 	}
 }

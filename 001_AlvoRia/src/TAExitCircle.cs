@@ -1,6 +1,6 @@
 using UnityEngine;
-							using System.Collections;
-							using System;
+using System.Collections;
+using System;
 using AlvoRia;
 
 public class TAExitCircle : MonoBehaviour
@@ -23,7 +23,7 @@ public class TAExitCircle : MonoBehaviour
 
 	    public float delay = 2000;
 
-	    private class myEmployeeCompare : IComparer
+	    private class TextureNameComparer : IComparer
 	    {
 	        public int Compare (object x, object y)
 	        {
@@ -44,10 +44,9 @@ public class TAExitCircle : MonoBehaviour
 		{
 				bodyData = BodyDataManager.GetInstance ().lBodyData;
 				textureList = new ArrayList (circleTextures);
-				IComparer mIComparer = new myEmployeeCompare ();
 				// The ring frames play in case-insensitive name order, so the texture names set
 				// the animation order.
-				textureList.Sort (mIComparer);
+				textureList.Sort (new TextureNameComparer ());
 				lastTime = Time.realtimeSinceStartup;
 		}
 
@@ -74,10 +73,10 @@ public class TAExitCircle : MonoBehaviour
 				GameObject calrevia = GameObject.FindWithTag ("Calrevia");
 				if( calrevia != null )
 				{
-					Calrevia t = calrevia.GetComponent<Calrevia>();
-					if(t != null)
+					Calrevia calreviaS = calrevia.GetComponent<Calrevia>();
+					if(calreviaS != null)
 					{
-						t.stopJavaService ();
+						calreviaS.stopJavaService ();
 					}
 				}				
 				Application.Quit ();

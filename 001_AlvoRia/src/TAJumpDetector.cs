@@ -7,7 +7,7 @@ using AlvoRia;
 /// </summary>
 public class TAJumpDetector : MonoBehaviour {
 
-	private float threshhold = 5f;
+	private float threshold = 5f;
 
 	private float lastFaceY;
 	private float lastShoulderLY;
@@ -28,9 +28,9 @@ public class TAJumpDetector : MonoBehaviour {
 	/// Returns 1 when a joint moved up by more than threshold; y grows downward, so last minus
 	/// current is positive when rising.
 	/// </summary>
-	private int GetNodeState (float disa)
+	private int GetNodeState (float distance)
 	{
-		if ( disa > threshhold )
+		if ( distance > threshold )
 		{
 			return 1;
 		}
@@ -53,9 +53,7 @@ public class TAJumpDetector : MonoBehaviour {
 		
 		float disRoot = lastRootY - lBodyData.hip.y;
 
-		int currentState = 0;
-
-		currentState = GetNodeState (disFace);
+		int currentState = GetNodeState (disFace);
 		
 		currentState += GetNodeState (disShoulderL);
 		

@@ -6,7 +6,7 @@ public class TAMathUtil
     void Update() { }
 
     //线性插值
-    public static float getLinerInterpolation(float minx, float miny, float maxx, float maxy, float x)
+    public static float getLinearInterpolation(float minx, float miny, float maxx, float maxy, float x)
     {
         // The clamp keeps the result within miny to maxy. For 0,0 to 10,100 an input of 15 gives
         // 100.
@@ -15,7 +15,7 @@ public class TAMathUtil
         return (x - minx) * (maxy - miny) / (maxx - minx) + miny;
     }
 
-    public static float getLinerInterpolationNoClamp(float minx, float miny, float maxx, float maxy, float x)
+    public static float getLinearInterpolationNoClamp(float minx, float miny, float maxx, float maxy, float x)
     {
         return (x - minx) * (maxy - miny) / (maxx - minx) + miny;
     }

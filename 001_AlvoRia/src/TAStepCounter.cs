@@ -32,9 +32,9 @@ public class TAStepCounter : MonoBehaviour {
 	// flag for indicating the count-down is enabled
 	private bool isEnable;
 	
-	public delegate void StepCllBack();
+	public delegate void StepCallBack();
 	
-	private StepCllBack handler;
+	private StepCallBack handler;
 	
 	private float lastTime ;
 
@@ -55,7 +55,7 @@ public class TAStepCounter : MonoBehaviour {
 	}
 	
 	// ask for count down callback
-	public void setHandleCountdown(StepCllBack handler)
+	public void setHandleCountdown(StepCallBack handler)
 	{
 		this.handler = handler;
 		// With a handler set, the pause image set is shown instead of the normal one.

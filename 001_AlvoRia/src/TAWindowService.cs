@@ -42,8 +42,8 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		for (int i = 0; i < resolutions.Length; i++)
 		{
 			// Picks the first listed resolution near 16:9 (within 0.01), in full screen.
-			float curRatio = resolutions[i].width * 1f / resolutions[i].height * 1f;
-			float origRatio = 16f / 9 * 1f;
+			float curRatio = resolutions[i].width * 1f / resolutions[i].height;
+			float origRatio = 16f / 9;
 			if (Mathf.Abs(curRatio - origRatio) < 0.01f)
 			{
 				isSameRatio = true;
@@ -89,8 +89,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 
 	public int openCamera( int index = 0)
 	{
-		int res = renbeTroClient.OpenCamera(index);
-		return res;
+		return renbeTroClient.OpenCamera(index);
 	}
 
 	public void stopHeart()
@@ -110,7 +109,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		renbeTroClient.SetIndicatorFormat (TAGlobal.g_SilhouetteWidth, TAGlobal.g_SilhouetteHeight, 1);
 	}
 	
-	public IxraVia.SFXCameraInfo2[] getCameraList()
+	public SFXCameraInfo2[] getCameraList()
 	{
 		return renbeTroClient.GetCameraList ();
 	}
@@ -123,8 +122,8 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 
 		// Scale from the reported camera size to the configured one, e.g. 1280 configured over 640
 		// reported gives 2.
-		TAGlobal.g_CameraRatio_X = TAGlobal.g_CameraResolutionWidth * 1f / w * 1f;
-		TAGlobal.g_CameraRatio_Y = TAGlobal.g_CameraResolutionHeight * 1f / h * 1f;
+		TAGlobal.g_CameraRatio_X = TAGlobal.g_CameraResolutionWidth * 1f / w;
+		TAGlobal.g_CameraRatio_Y = TAGlobal.g_CameraResolutionHeight * 1f / h;
 	}
 
 	private IEnumerator startMultiScreenServer()
@@ -145,7 +144,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		{
 			curSilhouetteType = silhouetteDataS.curSilhouetteType;
 			this.indicatorEnabled = renbeTroClient.EnableIndicatorReceiver(true);
-			renbeTroClient.SetIndicatorFormat((int)(TAGlobal.g_SilhouetteWidth), (int)(TAGlobal.g_SilhouetteHeight), (int)curSilhouetteType);
+			renbeTroClient.SetIndicatorFormat(TAGlobal.g_SilhouetteWidth, TAGlobal.g_SilhouetteHeight, (int)curSilhouetteType);
 		}
 	}
 	
@@ -170,7 +169,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 			{
 				delayCounter = 0;
 				indicatorEnabled = renbeTroClient.EnableIndicatorReceiver(true);
-				renbeTroClient.SetIndicatorFormat((int)TAGlobal.g_SilhouetteWidth, (int)TAGlobal.g_SilhouetteHeight, 1);
+				renbeTroClient.SetIndicatorFormat(TAGlobal.g_SilhouetteWidth, TAGlobal.g_SilhouetteHeight, 1);
 				
 				renbeTroClient.EnableGestureLayer(true);
 				//Register LayerGesture Event
@@ -213,12 +212,12 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		if (indicatorBuffer == null || indicatorBuffer.Length != TAGlobal.g_SilhouetteHeight * TAGlobal.g_SilhouetteWidth)
 			return;
 		// Gray mode: one byte per pixel, 0 means background; rows are flipped for the texture.
-		for (int i = (int)TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
+		for (int i = TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
 				{
-						for (int j = (int)TAGlobal.g_SilhouetteWidth - 1; j >=0 ; --j)
+						for (int j = TAGlobal.g_SilhouetteWidth - 1; j >=0 ; --j)
 						{
-							int indicatorIndex = ((int)TAGlobal.g_SilhouetteHeight - 1 - i) * (int)TAGlobal.g_SilhouetteWidth + j;
-							if (indicatorBuffer[i * (int)TAGlobal.g_SilhouetteWidth + j] == 0)
+							int indicatorIndex = (TAGlobal.g_SilhouetteHeight - 1 - i) * TAGlobal.g_SilhouetteWidth + j;
+							if (indicatorBuffer[i * TAGlobal.g_SilhouetteWidth + j] == 0)
 							{
 								silhouetteDataS.silhouette[indicatorIndex] = new Color32(255,255,0,0);
 							}
@@ -240,11 +239,11 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		if (indicatorBuffer == null || indicatorBuffer.Length != TAGlobal.g_SilhouetteHeight * TAGlobal.g_SilhouetteWidth * 4)
 			return;
 		
-		for (int i = (int)TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
+		for (int i = TAGlobal.g_SilhouetteHeight - 1; i >=0 ; --i)
 		{
 			// Video mode: 4 bytes per pixel, alpha first then RGB; the destination row is flipped.
-			int rowBase = (int)(TAGlobal.g_SilhouetteWidth) * i * 4;
-			for (int j = (int)(TAGlobal.g_SilhouetteWidth) - 1; j >=0 ; --j)
+			int rowBase = TAGlobal.g_SilhouetteWidth * i * 4;
+			for (int j = TAGlobal.g_SilhouetteWidth - 1; j >=0 ; --j)
 			{
 				byte alphaV;
 				if (silhouetteDataS.isCuttingBack)
@@ -258,7 +257,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 				    alphaV = 255;
 				}
 				
-				silhouetteDataS.silhouette[((int)(TAGlobal.g_SilhouetteHeight) - 1 - i) * (int)TAGlobal.g_SilhouetteWidth + j] =
+				silhouetteDataS.silhouette[(TAGlobal.g_SilhouetteHeight - 1 - i) * TAGlobal.g_SilhouetteWidth + j] =
 					new Color32(indicatorBuffer[rowBase + j*4+1], indicatorBuffer[rowBase + j*4+2], indicatorBuffer[rowBase + j*4+3], alphaV);
 			}
 		}
@@ -276,7 +275,7 @@ public class TAWindowService : MonoBehaviour, IRenbeTroListener
 		int count = 0;
 		for (int i = 0; i < 3; i++)
 		{
-			int rowBase = (int)(TAGlobal.g_SilhouetteWidth) * i * 4;
+			int rowBase = TAGlobal.g_SilhouetteWidth * i * 4;
 			for (int j = 0; j < TAGlobal.g_SilhouetteWidth; j++)
 			{
 				// alpha>0 not initial value
