@@ -174,7 +174,7 @@ namespace UnityEngine
         private static string dataPathValue;
 
         /// <summary>
-        /// The game's data folder, 001_AlvoRia/Assets, found upwards from the program's folder
+        /// The game's data folder, AlvoRia/Assets, found upwards from the program's folder
         /// unless the host sets it.
         /// </summary>
         public static string dataPath
@@ -185,7 +185,7 @@ namespace UnityEngine
                 {
                     for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
                     {
-                        string candidate = Path.Combine(Path.Combine(d.FullName, "001_AlvoRia"), "Assets");
+                        string candidate = Path.Combine(Path.Combine(d.FullName, "AlvoRia"), "Assets");
                         if (Directory.Exists(candidate))
                         {
                             dataPathValue = candidate;
