@@ -18,7 +18,7 @@ namespace IxraVia.Impl
 
         private RenbeTroImpl mRenbeTro;
 
-        //list of listerner
+        //list of listeners
         private List<IFenreRenUnityMultiClientServiceListener> m_listenerList;
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace IxraVia.Impl
                 mMServiceProcess = new Process();
 
                 ProcessStartInfo startinfo = new ProcessStartInfo("cmd");
-                startinfo.FileName = sServicePath + "\\CalreviaDHMService.exe";
+                startinfo.FileName = sServicePath + "\\" + RenbeTro.MSCREEN_SERVICE_EXE;
                 startinfo.Arguments = sessionId;
                 startinfo.WindowStyle = ProcessWindowStyle.Hidden;
                 startinfo.CreateNoWindow = true;
@@ -95,8 +95,8 @@ namespace IxraVia.Impl
 
                 // Passes the new process handle and id to the server side; the result is not
                 // checked.
-                byte[] protocol = CFenreRenProtocolSwitcher.start(3).aMethod((byte)MethodType.multiservice_init).aInt(mMServiceProcess.Handle.ToInt32()).aInt(mMServiceProcess.Id).end();
-                int ret = mRenbeTro.SendCmdData(CmdType.multiservice_server, MethodType.multiservice_init, protocol);
+                byte[] protocol = CFenreRenProtocolSwitcher.start((int)CmdType.multiservice_server).aMethod((byte)MethodType.multiservice_init).aInt(mMServiceProcess.Handle.ToInt32()).aInt(mMServiceProcess.Id).end();
+                mRenbeTro.SendCmdData(CmdType.multiservice_server, MethodType.multiservice_init, protocol);
 
                 // Gives the newly started process time to open its pipe before the client tries to
                 // connect.
@@ -106,7 +106,7 @@ namespace IxraVia.Impl
                 {
                     string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("initMultiServiceClient").end2();
                     if (mRenbeTro.GetNamedPipeClient() != null)
-                        return (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
+                        return mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
                 }
             }
             else
@@ -115,7 +115,7 @@ namespace IxraVia.Impl
                 {
                     string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("initMultiServiceClient").end2();
                     if (mRenbeTro.GetNamedPipeClient() != null)
-                        return (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
+                        return mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
                 }
             }
 
@@ -126,12 +126,11 @@ namespace IxraVia.Impl
         public override bool SearchLocalServerIP(int port)
         {
             string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("searchLocalServerIP").aInt2(port).end2();
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
         }
 
         public override bool SetMultiServiceParams(string sServerIP, int iPort, string sClientName, bool bCheckServerAlive, long lTimeLoopToCheckServerAlive, int iRequestTimeoutInSeconds, bool isShowLog)
         {
-            string sJson = "";
             ParamClient param = new ParamClient();
 
             param.sip = sServerIP;
@@ -145,22 +144,22 @@ namespace IxraVia.Impl
             param.slg = isShowLog;
 
             // The body ends up as {"param":{...}} wrapping the serialized ParamClient.
-            sJson = "{\"param\":" + Converter.Serialize(param) + "}";
+            string sJson = "{\"param\":" + Converter.Serialize(param) + "}";
 
             string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("setMultiServiceClientParams").aStr2(sJson).end2();
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
         }
 
         public override bool StartService()
         {
             string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("startServiceClient").end2();
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
         }
 
         public override bool StopService()
         {
             string msg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("stopServiceClient").end2();
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(msg) : false;
         }
 
         public override bool SendMessageToServer(FXMessage msg)
@@ -175,7 +174,7 @@ namespace IxraVia.Impl
             fxmJson = "{\"fxm\":" + fxmJson + "}";
             string composedMsg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("clientSendMessageToServer").aStr2(fxmJson).end2();
 
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(composedMsg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(composedMsg) : false;
         }
 
         public override bool SendMessageToClient(FXMessage msg)
@@ -188,7 +187,7 @@ namespace IxraVia.Impl
             fxmJson = "{\"fxm\":" + fxmJson + "}";
             string composedMsg = CFenreRenProtocolSwitcher.start2("msclient_cmd").aStr2("clientSendMessageToClient").aStr2(fxmJson).end2();
 
-            return (mRenbeTro.GetNamedPipeClient() != null) ? (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(composedMsg) : false;
+            return (mRenbeTro.GetNamedPipeClient() != null) ? mRenbeTro.GetNamedPipeClient().SendProtocol(composedMsg) : false;
         }
 
         /// <summary>
@@ -196,14 +195,12 @@ namespace IxraVia.Impl
         /// </summary>
         public override string GetSessionID()
         {
-            string sSessionID = mSessionID;
-            return sSessionID;
+            return mSessionID;
         }
 
         public override string GetServerID()
         {//For future extension
-            string serverID = "";
-            return serverID;
+            return "";
         }
 
         public override bool Uninitialize()
@@ -212,7 +209,7 @@ namespace IxraVia.Impl
             bool ret = false;
 
             if (mRenbeTro.GetNamedPipeClient() != null)
-                ret = (bool)mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
+                ret = mRenbeTro.GetNamedPipeClient().SendProtocol(msg);
 
             // Only a process started by this instance is killed; a helper that was already running
             // at Initialize is left alone.
@@ -308,23 +305,23 @@ namespace IxraVia.Impl
         {
             bool bProcessed = false;
 
-            byte method = ps.getMethod();
+            MethodType method = (MethodType)ps.getMethod();
 
             int iErrCode = 0;
-            byte dummy = 0;
+            byte dataType = 0;
 
-            if ((MethodType)method == MethodType.multiservice_client_start)
+            if (method == MethodType.multiservice_client_start)
             {//Call onClientServiceStart
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTINT)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTINT)
                 {
                     iErrCode = ps.getNextParamAsInt();
                 }
 
-                dummy = ps.getNextParamAsByte();
+                dataType = ps.getNextParamAsByte();
                 string msg = "";
 
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     msg = ps.getNextParamAsString();
                 }
@@ -333,10 +330,10 @@ namespace IxraVia.Impl
                     m_OnStartedClientServiceHandler(iErrCode, msg);
                 bProcessed = true;
             }
-            else if ((MethodType)method == MethodType.multiservice_client_stop)
+            else if (method == MethodType.multiservice_client_stop)
             {//Call onClientServiceStop
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTINT)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTINT)
                 {
                     iErrCode = ps.getNextParamAsInt();
                 }
@@ -345,18 +342,18 @@ namespace IxraVia.Impl
                     m_OnStoppedClientServiceHandler(iErrCode);
                 bProcessed = true;
             }
-            else if ((MethodType)method == MethodType.multiservice_client_search)
+            else if (method == MethodType.multiservice_client_search)
             {//Call onFinisheServerSearch
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTINT)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTINT)
                 {
                     iErrCode = ps.getNextParamAsInt();
                 }
 
-                dummy = ps.getNextParamAsByte();
+                dataType = ps.getNextParamAsByte();
                 string iplist = "";
 
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     iplist = ps.getNextParamAsString();
                 }
@@ -365,32 +362,32 @@ namespace IxraVia.Impl
                     m_OnFinishedServerSearchHandler(iErrCode, iplist);
                 bProcessed = true;
             }
-            else if ((MethodType)method == MethodType.multiservice_client_server_disconnected)
+            else if (method == MethodType.multiservice_client_server_disconnected)
             {//Call onDisconnectedServer
                 if (m_OnDisconnectedServerHandler != null)
                     m_OnDisconnectedServerHandler();
                 bProcessed = true;
             }
-            else if ((MethodType)method == MethodType.multiservice_client_registered_client)
+            else if (method == MethodType.multiservice_client_registered_client)
             {//Call onClientRegistered
                 string sessionID = "";
                 string clientIP = "";
                 int total = 0;
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     sessionID = ps.getNextParamAsString();
                 }
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     clientIP = ps.getNextParamAsString();
                 }
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTINT)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTINT)
                 {
                     total = ps.getNextParamAsInt();
                 }
@@ -399,19 +396,19 @@ namespace IxraVia.Impl
                     m_OnRegisteredOtherClientHandler(sessionID, clientIP, total);
                 bProcessed = true;
             }
-            else if ((MethodType)method == MethodType.multiservice_client_unregistered_client)
+            else if (method == MethodType.multiservice_client_unregistered_client)
             {//Call onClientUnregistered
                 string sessionID = "";
                 int total = 0;
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     sessionID = ps.getNextParamAsString();
                 }
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTINT)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTINT)
                 {
                     total = ps.getNextParamAsInt();
                 }
@@ -420,25 +417,25 @@ namespace IxraVia.Impl
                     m_OnUnregisteredOtherClientHandler(sessionID, total);
                 bProcessed = true;
             }
-            else if (((MethodType)method == MethodType.multiservice_client_receive_client_message)
-                  || ((MethodType)method == MethodType.multiservice_client_receive_server_message))
+            else if ((method == MethodType.multiservice_client_receive_client_message)
+                  || (method == MethodType.multiservice_client_receive_server_message))
             {//Call onReceivedMessage
                 FXMessage msg = new FXMessage();
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     msg.cid = ps.getNextParamAsString();
                 }
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     msg.code = ps.getNextParamAsString();
                 }
 
-                dummy = ps.getNextParamAsByte();
-                if (dummy == (byte)Const.DATA_TYPE.DTSTRING)
+                dataType = ps.getNextParamAsByte();
+                if (dataType == (byte)Const.DATA_TYPE.DTSTRING)
                 {
                     msg.msg = ps.getNextParamAsString();
                 }

@@ -34,7 +34,7 @@ namespace FenreRen.Impl.Helpers
         public static Array ToArray(List<object> container, Type itemType)
         {
             var array = Array.CreateInstance(itemType, container.Count);
-            Array.Copy((Array)container.ToArray(), 0, array, 0, container.Count);
+            Array.Copy(container.ToArray(), 0, array, 0, container.Count);
             return array;
         }
 
